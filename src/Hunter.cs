@@ -6,16 +6,6 @@ using Microsoft.Xna.Framework.Graphics;
 namespace Solrizo
 {
     /// <summary>
-    /// Per-frame steering output. velocity is a step on the sea plane, with world Z stored in Y.
-    /// rotation is a change added to Yrotation, not an absolute heading.
-    /// </summary>
-    class Steering
-    {
-        public float rotation;
-        public Vector2 velocity;
-    }
-
-    /// <summary>
     /// Armed merchant ship that goes for the nearest active player, keeps clear of other hunters
     /// and bosses, fires pooled cannonballs and sinks at zero health.
     /// </summary>
@@ -112,7 +102,7 @@ namespace Solrizo
                     {
                         opponentPos = new Vector2(opponents[i].myShip.position.X, opponents[i].myShip.position.Z);
                         float curDistance = Vector2.Distance(shipPos, opponentPos);
-                        if (i > 0)
+                        if (i > closestOpponent)
                         {
                             if (curDistance < closestDistance)
                             {

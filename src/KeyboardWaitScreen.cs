@@ -153,7 +153,8 @@ namespace Solrizo
                 }
             }
             // Score[4] is the fifth entry, so the table must hold at least five scores. A result
-            // equal to it takes the final branch and adds no entry.
+            // equal to it takes the final branch and adds no entry. Update also reaches that
+            // branch again once this result was added in fifth place; only then is it new.
             if (highScore < data.Score[4])
             {
                 LoadingScreen.Load(ScreenManager, false, false, null, new HighScoreScreen(game, false , true));
@@ -182,7 +183,7 @@ namespace Solrizo
             }
             else
             {
-                LoadingScreen.Load(ScreenManager, false, false, null, new HighScoreScreen(game, true , true));
+                LoadingScreen.Load(ScreenManager, false, false, null, new HighScoreScreen(game, addedScore , true));
             }
         }
 

@@ -111,7 +111,7 @@ namespace Solrizo
         public static Level LoadLevelInformation(string filename)
         {
             // Load the level and ensure all the references are resolved.
-            string path = Path.Combine(StorageContainer.TitleLocation, "Content\\Levels\\" + filename);
+            string path = Path.Combine(StorageContainer.TitleLocation, ("Content\\Levels\\" + filename).Replace('\\', Path.DirectorySeparatorChar));
 
             // Levels are read from Content\Levels under the title's install location. Malformed
             // XML makes Deserialize throw InvalidOperationException.

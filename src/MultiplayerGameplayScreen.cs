@@ -700,8 +700,8 @@ namespace Solrizo
 						this.DeadPlayers++;
 				}
 
-				// if all players but one are out of lives, then end the game
-				if (this.DeadPlayers == this.PlayerNumber - 1)
+				// if all players but one (or all of them at once) are out of lives, then end the game
+				if (this.DeadPlayers >= this.PlayerNumber - 1)
 				{
 					EndGame(false);
 				}

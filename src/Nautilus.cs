@@ -79,14 +79,14 @@ namespace Solrizo
                     {
                         opponentPos = new Vector2(opponents[i].myShip.position.X, opponents[i].myShip.position.Z);
                         float curDistance = Vector2.Distance(shipPos, opponentPos);
-                        if (i > 0)
+                        if (i > closestOpponent)
                         {
                             if (curDistance < closestDistance)
                             {
                                 closestOpponent = i;
                                 closestDistance = curDistance;
                             } // End if distance is closer
-                        } // End if i > 0
+                        } // End if i > closestOpponent
                         else closestDistance = curDistance;
 
                         // The sphere is moved only while an active opponent exists. Collision in

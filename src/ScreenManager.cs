@@ -11,7 +11,7 @@ using System.IO;
 using Microsoft.Xna.Framework.Storage;
 using System.Xml.Serialization;
 
-using FileUtility;
+using HighScoreData = Solrizo.FileUtility.HighScoreData;
 
 namespace Solrizo
 {

@@ -270,14 +270,6 @@ namespace Solrizo
                     currentMessage = "Press A to Join";
             }
 
-            else
-            {
-                // With nobody joined, the join prompt replaces the two-team message once swap is
-                // set.
-                if (swap == true)
-                    currentMessage = "Press A to Join";
-            }
-
             // Edge detection: acts only on the frame A goes from released to pressed, so holding A
             // does not repeat.
             if (gamePadOneState.Buttons.A == ButtonState.Pressed && previousGamePadOneState.Buttons.A != ButtonState.Pressed)

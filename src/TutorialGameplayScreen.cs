@@ -12,13 +12,13 @@ namespace Solrizo {
 
     public class TutorialGameplayScreen : GameScreen {
         #region Fields
-        Game1 game;
+        protected Game1 game;
         TimeSpan remainingTime;
         int DeadPlayers;
         int PlayerNumber = 1;
-        Player[] Players;
+        internal Player[] Players;
         Vector3[] playerSpawn;
-        PlayerInformation playerInformation;
+        protected PlayerInformation playerInformation;
 
         //Terrain information below
         SkyDome mySkyDome;
@@ -72,10 +72,10 @@ namespace Solrizo {
         Team[] teams;
 
         //level information
-        List<Level> levels = new List<Level>();
-        Level currentLevel;
+        protected List<Level> levels = new List<Level>();
+        protected Level currentLevel;
 
-        PlayerIndex controllingPlayerIndex;
+        protected PlayerIndex controllingPlayerIndex;
         bool firstupdate = true;
 
         //Radar stuff
@@ -99,9 +99,9 @@ namespace Solrizo {
         DepthStencilBuffer oldDepthStencilBuffer;
         GraphicsDevice device;
 
-        bool antialias = true;
+        protected bool antialias = true;
 
-        Cue Ocean;
+        protected Cue Ocean;
         Cue Bell;
 
         // Particle Hax
@@ -640,7 +640,7 @@ namespace Solrizo {
         /// remain, or a new screen whose first level is the next one. A loss reloads the same list,
         /// so the same level starts again. Either way, player 0's score is carried over as gold.
         /// </summary>
-        private void EndGame(bool keepPlaying) {
+        protected virtual void EndGame(bool keepPlaying) {
             Ocean.Stop(AudioStopOptions.Immediate);
             ScreenManager.gameRumble.killRumble();
             playerInformation.gold = Players[0].Score;
@@ -875,8 +875,8 @@ namespace Solrizo {
             foreach (Player p in Players) {
                 playerRadarPos.X = p.myShip.position.X;
                 playerRadarPos.Y = p.myShip.position.Z;
-                int width = myTerrain.heightMapInfo.HeightmapWidth;
-                int height = myTerrain.heightMapInfo.HeightmapHeight;
+                float width = myTerrain.heightMapInfo.HeightmapWidth;
+                float height = myTerrain.heightMapInfo.HeightmapHeight;
                 // This maps world X and Z onto the 100-pixel radar with 0 at its centre. For
                 // example, with a heightmap width of 1000, X = 250 gives 25 + 50 = 75.
                 playerRadarPos.X = (int)(playerRadarPos.X / width * radarSize) + radarSize / 2;

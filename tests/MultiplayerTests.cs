@@ -1,0 +1,197 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Graphics;
+using Microsoft.Xna.Framework.Input;
+using Xunit;
+
+namespace Solrizo.Tests
+{
+    /// <summary>
+    /// The multiplayer job: team select, the level picker, the match and its results.
+    /// </summary>
+    public class MultiplayerTests
+    {
+        const PlayerIndex One = PlayerIndex.One;
+        const PlayerIndex Two = PlayerIndex.Two;
+
+        /// <summary>
+        /// Steps frames until a screen of type T is on the stack and no load is pending. Team
+        /// select and the level picker never run the base update, so they never turn Active.
+        /// </summary>
+        internal static T WaitFor<T>(GameDriver g, int maxFrames = 3000) where T : GameScreen
+        {
+            for (int i = 0; i < maxFrames; i++)
+            {
+                T screen = g.Stack.OfType<T>().FirstOrDefault();
+                if (screen != null && !g.Stack.OfType<LoadingScreen>().Any())
+                    return screen;
+                g.Frames(1);
+            }
+            throw new TimeoutException(typeof(T).Name + " never came; stack: " +
+                string.Join(", ", g.Stack.Select(s => s.GetType().Name)));
+        }
+
+        /// <summary>Reads a private field the screens keep to themselves.</summary>
+        internal static T Field<T>(object owner, string name)
+        {
+            return (T)owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
+        }
+
+        /// <summary>
+        /// From the main menu to the team select screen. The A press that chooses the entry is
+        /// still held when team select reads the pads, so it joins pad one at once.
+        /// </summary>
+        internal static void OpenTeamSelect(GameDriver g)
+        {
+            g.Press(One, Buttons.DPadDown);
+            g.Press(One, Buttons.DPadDown);
+            g.Press(One, Buttons.A);
+            WaitFor<TeamSelectScreen>(g);
+        }
+
+        /// <summary>
+        /// Pad two joins, both ready up and pad one starts: green against red.
+        /// </summary>
+        internal static SetupMultiplayerScreen JoinTwoAndStart(GameDriver g)
+        {
+            g.Press(Two, Buttons.A);
+            g.Press(One, Buttons.A);
+            g.Press(Two, Buttons.A);
+            g.Press(One, Buttons.A);
+            return WaitFor<SetupMultiplayerScreen>(g);
+        }
+
+        static Player[] PlayersOf(MultiplayerGameplayScreen match)
+        {
+            return Field<Player[]>(match, "Players");
+        }
+
+        [Fact]
+        public void TwoPlayersPlayTheTrialLevelUntilOneIsSunkThenResultsLeadToTheMainMenu()
+        {
+            using (var g = new GameDriver())
+            {
+                g.Until<MainMenuScreen>();
+                OpenTeamSelect(g);
+                SetupMultiplayerScreen setup = JoinTwoAndStart(g);
+
+                // The trial offers only the first level, and right does not move past it.
+                Assert.Single(Field<List<Level>>(setup, "levels"));
+                g.Press(One, Buttons.DPadRight);
+                Assert.Equal(0, Field<int>(setup, "selectedLevelIndex"));
+
+                g.Press(One, Buttons.A);
+                MultiplayerGameplayScreen match = g.Until<MultiplayerGameplayScreen>();
+                Player[] players = PlayersOf(match);
+                Assert.Equal(2, players.Length);
+                Assert.Equal(Two, players[1].myControllerIndex);
+
+                // Pad two's last boat goes down.
+                players[1].myLives = 1;
+                players[1].myShip.myHealth = 0;
+                MultiplayerCompletedScreen results = g.Until<MultiplayerCompletedScreen>();
+
+                Assert.True(players[1].noLives);
+                Assert.Equal("Green Team wins!", Field<string>(results, "winnerText"));
+
+                g.Press(Two, Buttons.A);
+                MainMenuScreen menu = g.Until<MainMenuScreen>();
+                Assert.Equal(new[] { typeof(BackgroundScreen), typeof(MainMenuScreen) },
+                    g.Stack.Select(s => s.GetType()).ToArray());
+            }
+        }
+
+        [Fact]
+        public void TeamSelectStartsOnlyWithTwoPlayersAllReadyOnTwoTeams()
+        {
+            using (var g = new GameDriver())
+            {
+                g.Until<MainMenuScreen>();
+                OpenTeamSelect(g);
+
+                // Pad one alone, ready: no start.
+                g.Press(One, Buttons.A);
+                g.Press(One, Buttons.Start);
+                Assert.DoesNotContain(g.Stack, s => s is LoadingScreen);
+
+                // Pad two joins but is not ready: no start.
+                g.Press(Two, Buttons.A);
+                g.Press(One, Buttons.Start);
+                Assert.DoesNotContain(g.Stack, s => s is LoadingScreen);
+
+                // Pad two moves from red to green and readies: one team, so everyone is sent out.
+                g.Press(Two, Buttons.DPadLeft);
+                g.Press(Two, Buttons.A);
+                g.Press(One, Buttons.Start);
+                Assert.DoesNotContain(g.Stack, s => s is LoadingScreen);
+                TeamSelectScreen teams = g.Stack.OfType<TeamSelectScreen>().Single();
+                Assert.Equal("There must be at least two teams", Field<string>(teams, "currentMessage"));
+                g.Frames(30);
+                Assert.Equal("There must be at least two teams", Field<string>(teams, "currentMessage"));
+
+                // The first A only clears that; then both join on their own teams, ready and start.
+                g.Press(One, Buttons.A);
+                g.Press(One, Buttons.A);
+                g.Press(Two, Buttons.A);
+                g.Press(One, Buttons.A);
+                g.Press(Two, Buttons.A);
+                g.Press(One, Buttons.Start);
+                SetupMultiplayerScreen setup = WaitFor<SetupMultiplayerScreen>(g);
+
+                PlayerInformation[] infos = Field<PlayerInformation[]>(setup, "players");
+                Assert.Equal(new[] { Color.Green, Color.Red }, infos.Select(p => p.color).ToArray());
+                Assert.Equal(new[] { One, Two }, infos.Select(p => p.playerIndex).ToArray());
+            }
+        }
+
+        [Fact]
+        public void MatchEndsWhenTimeRunsOutAndEvenPlayersOnTwoTeamsDraw()
+        {
+            using (var g = new GameDriver())
+            {
+                g.Until<MainMenuScreen>();
+                OpenTeamSelect(g);
+                JoinTwoAndStart(g);
+                g.Press(One, Buttons.A);
+                MultiplayerGameplayScreen match = g.Until<MultiplayerGameplayScreen>();
+
+                // Both afloat with no gold: the clock is run down to its last second.
+                typeof(MultiplayerGameplayScreen).GetField("remainingTime", BindingFlags.NonPublic | BindingFlags.Instance)
+                    .SetValue(match, TimeSpan.FromSeconds(1));
+                g.Frames(50);
+                Assert.Contains(match, g.Stack);
+                MultiplayerCompletedScreen results = g.Until<MultiplayerCompletedScreen>(200);
+
+                Assert.All(PlayersOf(match), p => Assert.False(p.noLives));
+                Assert.Equal("It's a draw!", Field<string>(results, "winnerText"));
+            }
+        }
+
+        [Fact]
+        public void MatchEndsAtOnceWhenTheLastTwoBoatsSinkTogether()
+        {
+            using (var g = new GameDriver())
+            {
+                g.Until<MainMenuScreen>();
+                OpenTeamSelect(g);
+                JoinTwoAndStart(g);
+                g.Press(One, Buttons.A);
+                MultiplayerGameplayScreen match = g.Until<MultiplayerGameplayScreen>();
+
+                // Both last boats go down on the same frame, long before the clock runs out.
+                foreach (Player player in PlayersOf(match))
+                {
+                    player.myLives = 1;
+                    player.myShip.myHealth = 0;
+                }
+                MultiplayerCompletedScreen results = g.Until<MultiplayerCompletedScreen>(1000);
+
+                Assert.All(PlayersOf(match), p => Assert.True(p.noLives));
+                Assert.Equal("It's a draw!", Field<string>(results, "winnerText"));
+            }
+        }
+    }
+}
