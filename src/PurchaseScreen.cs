@@ -19,9 +19,6 @@ namespace Solrizo
 
         Game1 game;
 
-        // true when the trial's limit, not the menu, sent the player here
-        bool trialOver;
-
         // the background image for the screen
         Texture2D background;
 
@@ -36,13 +33,12 @@ namespace Solrizo
 
 
         /// <summary>
-        /// Constructor. The main menu passes false for trialOver.
+        /// Constructor. The main menu, the one caller, passes false; nothing here depends on it.
         /// </summary>
         public PurchaseScreen(Game1 game, bool trialOver)
         {
             // The game is kept so it can be passed to the main menu this screen returns to.
             this.game = game;
-            this.trialOver = trialOver;
             TransitionOnTime = TimeSpan.FromSeconds(0.5);
             TransitionOffTime = TimeSpan.FromSeconds(0.5);
         }
@@ -130,17 +126,15 @@ namespace Solrizo
             string text = "Buy the full game";
             spriteBatch.DrawString(gameFont, text, new Vector2(viewPortCenter.X - gameFont.MeasureString(text).X / 2, 100), Color.Black);
 
-            if (trialOver)
-            {
-                text = "The trial is over.";
-                spriteBatch.DrawString(gameFont, text, new Vector2(viewPortCenter.X - gameFont.MeasureString(text).X / 2, 160), Color.Black);
-            }
-
-            text = "The trial offers one multiplayer level.\nThe full game offers all nine.";
+            text = "The trial offers one multiplayer level.";
             spriteBatch.DrawString(gameFont, text, new Vector2(viewPortCenter.X - gameFont.MeasureString(text).X / 2, 240), Color.Black);
+            text = "The full game offers all nine.";
+            spriteBatch.DrawString(gameFont, text, new Vector2(viewPortCenter.X - gameFont.MeasureString(text).X / 2, 290), Color.Black);
 
-            text = "A button = go to the marketplace\nB button = back";
+            text = "A button = go to the marketplace";
             spriteBatch.DrawString(gameFont, text, new Vector2(viewPortCenter.X - gameFont.MeasureString(text).X / 2, 420), Color.Black);
+            text = "B button = back";
+            spriteBatch.DrawString(gameFont, text, new Vector2(viewPortCenter.X - gameFont.MeasureString(text).X / 2, 470), Color.Black);
 
             spriteBatch.End();
 
