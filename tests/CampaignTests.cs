@@ -28,12 +28,12 @@ namespace Solrizo.Tests
                 CollectMoneyBarrel(g, first);
                 Assert.Equal(2, player.Lives);
                 Assert.Equal(50, player.Score);
-                Level secondLevel = Field<List<Level>>(first, "levels")[1];
+                Level secondLevel = GameDriver.Field<List<Level>>(first, "levels")[1];
 
-                WinLevel(g, first);
-                GameplayScreen second = EnterLevel(g, first);
+                g.WinLevel(first);
+                GameplayScreen second = g.EnterLevel(first);
 
-                Assert.Same(secondLevel, Field<Level>(second, "currentLevel"));
+                Assert.Same(secondLevel, GameDriver.Field<Level>(second, "currentLevel"));
                 Assert.Equal(2, second.Players[0].Lives);
                 Assert.Equal(50, second.Players[0].Score);
                 Assert.Equal(1, g.Screens.levelsPlayed);
@@ -51,9 +51,9 @@ namespace Solrizo.Tests
                 GameplayScreen first = StartNewCampaign(g);
                 SinkShip(g, first.Players[0]);
                 CollectMoneyBarrel(g, first);
-                WinLevel(g, first);
-                GameplayScreen second = EnterLevel(g, first);
-                secondLevelName = Field<Level>(second, "currentLevel").levelName;
+                g.WinLevel(first);
+                GameplayScreen second = g.EnterLevel(first);
+                secondLevelName = GameDriver.Field<Level>(second, "currentLevel").levelName;
 
                 g.Press(PlayerIndex.One, Buttons.Start);
                 g.Until<PauseMenuSingleScreen>();
@@ -74,10 +74,10 @@ namespace Solrizo.Tests
                 g.Until<SetupScreen>();
                 g.Press(PlayerIndex.One, Buttons.DPadDown);
                 g.Press(PlayerIndex.One, Buttons.A);
-                GameplayScreen resumed = EnterLevel(g, null);
+                GameplayScreen resumed = g.EnterLevel<GameplayScreen>(null);
 
-                Assert.Equal(secondLevelName, Field<Level>(resumed, "currentLevel").levelName);
-                Assert.Equal(20, Field<List<Level>>(resumed, "levels").Count);
+                Assert.Equal(secondLevelName, GameDriver.Field<Level>(resumed, "currentLevel").levelName);
+                Assert.Equal(20, GameDriver.Field<List<Level>>(resumed, "levels").Count);
                 Assert.Equal(2, resumed.Players[0].Lives);
                 Assert.Equal(50, resumed.Players[0].Score);
                 Assert.Equal(1, g.Screens.levelsPlayed);
@@ -104,7 +104,7 @@ namespace Solrizo.Tests
                 Guide.SendKey(ConsoleKey.Enter, '\r');
                 HighScoreScreen shown = g.Until<HighScoreScreen>();
 
-                Assert.True(Field<bool>(shown, "won"));
+                Assert.True(GameDriver.Field<bool>(shown, "won"));
             }
 
             using (var g = new GameDriver(storage))
@@ -118,7 +118,7 @@ namespace Solrizo.Tests
                 g.Release(PlayerIndex.One);
                 HighScoreScreen table = g.Until<HighScoreScreen>();
 
-                FileUtility.HighScoreData data = Field<FileUtility.HighScoreData>(table, "data");
+                FileUtility.HighScoreData data = GameDriver.Field<FileUtility.HighScoreData>(table, "data");
                 Assert.Equal("Ann", data.PlayerName[4]);
                 Assert.Equal(20000, data.Score[4]);
             }
@@ -134,7 +134,7 @@ namespace Solrizo.Tests
                 SinkShip(g, level.Players[0]);
                 HighScoreScreen shown = g.Until<HighScoreScreen>();
 
-                Assert.False(Field<bool>(shown, "won"));
+                Assert.False(GameDriver.Field<bool>(shown, "won"));
                 Assert.Equal("Sailor Quill", g.Screens.data.PlayerName[4]);
             }
         }
@@ -146,12 +146,12 @@ namespace Solrizo.Tests
             {
                 GameplayScreen first = StartNewCampaign(g);
                 SinkShip(g, first.Players[0]);
-                Level firstLevel = Field<Level>(first, "currentLevel");
+                Level firstLevel = GameDriver.Field<Level>(first, "currentLevel");
 
-                SetField(first, "remainingTime", TimeSpan.FromTicks(-1));
-                GameplayScreen again = EnterLevel(g, first);
+                GameDriver.SetField(first, "remainingTime", TimeSpan.FromTicks(-1));
+                GameplayScreen again = g.EnterLevel(first);
 
-                Assert.Same(firstLevel, Field<Level>(again, "currentLevel"));
+                Assert.Same(firstLevel, GameDriver.Field<Level>(again, "currentLevel"));
                 Assert.Equal(2, again.Players[0].Lives);
                 Assert.Equal(0, g.Screens.levelsPlayed);
             }
@@ -167,7 +167,7 @@ namespace Solrizo.Tests
             g.Press(PlayerIndex.One, Buttons.A);
             g.Until<SetupScreen>();
             g.Press(PlayerIndex.One, Buttons.A);
-            return EnterLevel(g, null);
+            return g.EnterLevel<GameplayScreen>(null);
         }
 
         /// <summary>
@@ -185,29 +185,10 @@ namespace Solrizo.Tests
             g.Until<SetupScreen>();
             g.Press(PlayerIndex.One, Buttons.DPadDown);
             g.Press(PlayerIndex.One, Buttons.A);
-            GameplayScreen level = EnterLevel(g, null);
+            GameplayScreen level = g.EnterLevel<GameplayScreen>(null);
             Assert.Equal(score, level.Players[0].Score);
             Assert.Equal(lives, level.Players[0].Lives);
             return level;
-        }
-
-        /// <summary>
-        /// Waits for a level screen other than previous, closes its level popup and waits until the
-        /// level runs.
-        /// </summary>
-        static GameplayScreen EnterLevel(GameDriver g, GameplayScreen previous)
-        {
-            g.Until<TutorialPopupScreen>();
-            g.Press(PlayerIndex.One, Buttons.A);
-            for (int i = 0; i < 600; i++)
-            {
-                GameplayScreen level = g.Stack.OfType<GameplayScreen>()
-                    .FirstOrDefault(s => s != previous && s.ScreenState == ScreenState.Active && s.IsActive);
-                if (level != null)
-                    return level;
-                g.Frames(1);
-            }
-            throw new TimeoutException("no new level; stack: " + string.Join(", ", g.Stack.Select(s => s.GetType().Name)));
         }
 
         /// <summary>Takes the ship's health away and steps frames until it has sunk and lost a life.</summary>
@@ -223,28 +204,9 @@ namespace Solrizo.Tests
         /// <summary>Brings a money barrel to the ship, which collects it for 50 gold.</summary>
         static void CollectMoneyBarrel(GameDriver g, GameplayScreen level)
         {
-            Pickup barrel = Field<Pickup[]>(level, "moneyPickups")[0];
+            Pickup barrel = GameDriver.Field<Pickup[]>(level, "moneyPickups")[0];
             barrel.isActive = true;
             barrel.myBoundingSphere.Center = level.Players[0].myShip.position;
-            g.Frames(1);
-        }
-
-        /// <summary>
-        /// Meets the level's win condition through its objects: every hunter, merchant and armada
-        /// boss out of lives, every port taken by player 0's team, every nautilus sunk twice.
-        /// </summary>
-        static void WinLevel(GameDriver g, GameplayScreen level)
-        {
-            foreach (Hunter h in Field<Hunter[]>(level, "hunters"))
-                h.noLives = true;
-            foreach (WanderMerchant m in Field<WanderMerchant[]>(level, "wanderMerchs"))
-                m.noLives = true;
-            foreach (ArmadaBoss a in Field<ArmadaBoss[]>(level, "armadaBoss"))
-                a.noLives = true;
-            foreach (PortBuilding p in Field<PortBuilding[]>(level, "portBuildings"))
-                p.respawn(level.Players[0].myTeam);
-            foreach (Nautilus n in Field<Nautilus[]>(level, "nautiluz"))
-                n.timesSunk = 2;
             g.Frames(1);
         }
 
@@ -254,27 +216,6 @@ namespace Solrizo.Tests
             g.Press(PlayerIndex.One, Buttons.Back);
             g.Until<MessageBoxScreen>();
             g.Press(PlayerIndex.One, Buttons.A);
-        }
-
-        static T Field<T>(object owner, string name)
-        {
-            return (T)FindField(owner, name).GetValue(owner);
-        }
-
-        static void SetField(object owner, string name, object value)
-        {
-            FindField(owner, name).SetValue(owner, value);
-        }
-
-        static FieldInfo FindField(object owner, string name)
-        {
-            for (Type t = owner.GetType(); t != null; t = t.BaseType)
-            {
-                FieldInfo f = t.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-                if (f != null)
-                    return f;
-            }
-            throw new MissingFieldException(owner.GetType().Name, name);
         }
 
         #endregion

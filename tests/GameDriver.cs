@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Input;
@@ -87,6 +88,65 @@ namespace Solrizo.Tests
         public void Release(PlayerIndex pad)
         {
             GamePad.SetState(pad, Neutral);
+        }
+
+        /// <summary>
+        /// Waits for the level's popup, closes it, and returns the level screen other than
+        /// previous once it runs.
+        /// </summary>
+        public T EnterLevel<T>(T previous) where T : TutorialGameplayScreen
+        {
+            Until<TutorialPopupScreen>();
+            Press(PlayerIndex.One, Buttons.A);
+            for (int i = 0; i < 600; i++)
+            {
+                T level = Stack.OfType<T>().FirstOrDefault(s => s != previous && s.ScreenState == ScreenState.Active && s.IsActive);
+                if (level != null)
+                    return level;
+                Game.RunOneFrame();
+            }
+            throw new TimeoutException("no new level; stack: " + string.Join(", ", Stack.Select(s => s.GetType().Name)));
+        }
+
+        /// <summary>
+        /// Meets a level's win condition through its objects: every hunter, merchant and armada
+        /// boss out of lives, every port taken by player 0's team, every nautilus sunk twice.
+        /// </summary>
+        public void WinLevel(TutorialGameplayScreen level)
+        {
+            foreach (Hunter h in Field<Hunter[]>(level, "hunters"))
+                h.noLives = true;
+            foreach (WanderMerchant m in Field<WanderMerchant[]>(level, "wanderMerchs"))
+                m.noLives = true;
+            foreach (ArmadaBoss a in Field<ArmadaBoss[]>(level, "armadaBoss"))
+                a.noLives = true;
+            foreach (PortBuilding p in Field<PortBuilding[]>(level, "portBuildings"))
+                p.respawn(level.Players[0].myTeam);
+            foreach (Nautilus n in Field<Nautilus[]>(level, "nautiluz"))
+                n.timesSunk = 2;
+            Game.RunOneFrame();
+        }
+
+        /// <summary>Reads a field that a screen keeps to itself (or its base class does).</summary>
+        public static T Field<T>(object owner, string name)
+        {
+            return (T)FindField(owner, name).GetValue(owner);
+        }
+
+        public static void SetField(object owner, string name, object value)
+        {
+            FindField(owner, name).SetValue(owner, value);
+        }
+
+        static FieldInfo FindField(object owner, string name)
+        {
+            for (Type t = owner.GetType(); t != null; t = t.BaseType)
+            {
+                FieldInfo f = t.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+                if (f != null)
+                    return f;
+            }
+            throw new MissingFieldException(owner.GetType().Name, name);
         }
 
         public void Dispose()

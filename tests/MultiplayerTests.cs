@@ -34,12 +34,6 @@ namespace Solrizo.Tests
                 string.Join(", ", g.Stack.Select(s => s.GetType().Name)));
         }
 
-        /// <summary>Reads a private field the screens keep to themselves.</summary>
-        internal static T Field<T>(object owner, string name)
-        {
-            return (T)owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
-        }
-
         /// <summary>
         /// From the main menu to the team select screen. The A press that chooses the entry is
         /// still held when team select reads the pads, so it joins pad one at once.
@@ -66,7 +60,7 @@ namespace Solrizo.Tests
 
         static Player[] PlayersOf(MultiplayerGameplayScreen match)
         {
-            return Field<Player[]>(match, "Players");
+            return GameDriver.Field<Player[]>(match, "Players");
         }
 
         [Fact]
@@ -79,9 +73,9 @@ namespace Solrizo.Tests
                 SetupMultiplayerScreen setup = JoinTwoAndStart(g);
 
                 // The trial offers only the first level, and right does not move past it.
-                Assert.Single(Field<List<Level>>(setup, "levels"));
+                Assert.Single(GameDriver.Field<List<Level>>(setup, "levels"));
                 g.Press(One, Buttons.DPadRight);
-                Assert.Equal(0, Field<int>(setup, "selectedLevelIndex"));
+                Assert.Equal(0, GameDriver.Field<int>(setup, "selectedLevelIndex"));
 
                 g.Press(One, Buttons.A);
                 MultiplayerGameplayScreen match = g.Until<MultiplayerGameplayScreen>();
@@ -95,7 +89,7 @@ namespace Solrizo.Tests
                 MultiplayerCompletedScreen results = g.Until<MultiplayerCompletedScreen>();
 
                 Assert.True(players[1].noLives);
-                Assert.Equal("Green Team wins!", Field<string>(results, "winnerText"));
+                Assert.Equal("Green Team wins!", GameDriver.Field<string>(results, "winnerText"));
 
                 g.Press(Two, Buttons.A);
                 MainMenuScreen menu = g.Until<MainMenuScreen>();
@@ -128,9 +122,9 @@ namespace Solrizo.Tests
                 g.Press(One, Buttons.Start);
                 Assert.DoesNotContain(g.Stack, s => s is LoadingScreen);
                 TeamSelectScreen teams = g.Stack.OfType<TeamSelectScreen>().Single();
-                Assert.Equal("There must be at least two teams", Field<string>(teams, "currentMessage"));
+                Assert.Equal("There must be at least two teams", GameDriver.Field<string>(teams, "currentMessage"));
                 g.Frames(30);
-                Assert.Equal("There must be at least two teams", Field<string>(teams, "currentMessage"));
+                Assert.Equal("There must be at least two teams", GameDriver.Field<string>(teams, "currentMessage"));
 
                 // The first A only clears that; then both join on their own teams, ready and start.
                 g.Press(One, Buttons.A);
@@ -141,7 +135,7 @@ namespace Solrizo.Tests
                 g.Press(One, Buttons.Start);
                 SetupMultiplayerScreen setup = WaitFor<SetupMultiplayerScreen>(g);
 
-                PlayerInformation[] infos = Field<PlayerInformation[]>(setup, "players");
+                PlayerInformation[] infos = GameDriver.Field<PlayerInformation[]>(setup, "players");
                 Assert.Equal(new[] { Color.Green, Color.Red }, infos.Select(p => p.color).ToArray());
                 Assert.Equal(new[] { One, Two }, infos.Select(p => p.playerIndex).ToArray());
             }
@@ -166,7 +160,7 @@ namespace Solrizo.Tests
                 MultiplayerCompletedScreen results = g.Until<MultiplayerCompletedScreen>(200);
 
                 Assert.All(PlayersOf(match), p => Assert.False(p.noLives));
-                Assert.Equal("It's a draw!", Field<string>(results, "winnerText"));
+                Assert.Equal("It's a draw!", GameDriver.Field<string>(results, "winnerText"));
             }
         }
 
@@ -190,7 +184,7 @@ namespace Solrizo.Tests
                 MultiplayerCompletedScreen results = g.Until<MultiplayerCompletedScreen>(1000);
 
                 Assert.All(PlayersOf(match), p => Assert.True(p.noLives));
-                Assert.Equal("It's a draw!", Field<string>(results, "winnerText"));
+                Assert.Equal("It's a draw!", GameDriver.Field<string>(results, "winnerText"));
             }
         }
     }

@@ -76,7 +76,7 @@ namespace Solrizo.Tests
 
                     MultiplayerTests.OpenTeamSelect(g);
                     SetupMultiplayerScreen setup = MultiplayerTests.JoinTwoAndStart(g);
-                    Assert.Equal(9, MultiplayerTests.Field<List<Level>>(setup, "levels").Count);
+                    Assert.Equal(9, GameDriver.Field<List<Level>>(setup, "levels").Count);
                 }
                 finally
                 {

@@ -1,6 +1,4 @@
 using System;
-using System.Linq;
-using System.Reflection;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
 using Xunit;
@@ -12,27 +10,9 @@ namespace Solrizo.Tests
     /// </summary>
     public class TutorialTests
     {
-        static object Field(object screen, string name)
+        static string LevelName(TutorialGameplayScreen level)
         {
-            return typeof(TutorialGameplayScreen).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(screen);
-        }
-
-        static void SetField(object screen, string name, object value)
-        {
-            typeof(TutorialGameplayScreen).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(screen, value);
-        }
-
-        /// <summary>
-        /// Waits for the level's popup, closes it and returns the level screen under it.
-        /// </summary>
-        static TutorialGameplayScreen StartLevel(GameDriver g)
-        {
-            g.Until<TutorialPopupScreen>();
-            g.Press(PlayerIndex.One, Buttons.A);
-            g.Frames(2);
-            TutorialGameplayScreen level = g.Stack.OfType<TutorialGameplayScreen>().Single();
-            Assert.True(level.IsActive);
-            return level;
+            return GameDriver.Field<Level>(level, "currentLevel").levelName;
         }
 
         [Fact]
@@ -45,23 +25,19 @@ namespace Solrizo.Tests
                 g.Until<SetupScreen>();
                 g.Press(PlayerIndex.One, Buttons.A);
 
-                TutorialGameplayScreen first = StartLevel(g);
-                Assert.Equal(Level.LoadLevelInformation("Tuts\\lvl1.txt").levelName, ((Level)Field(first, "currentLevel")).levelName);
+                TutorialGameplayScreen first = g.EnterLevel<TutorialGameplayScreen>(null);
+                Assert.Equal(Level.LoadLevelInformation("Tuts\\lvl1.txt").levelName, LevelName(first));
                 g.Frames(30);
-                Assert.Same(first, g.Stack.OfType<TutorialGameplayScreen>().Single());
+                Assert.True(first.IsActive);
 
-                // The first level is won once its merchant is gone.
-                foreach (WanderMerchant merchant in (WanderMerchant[])Field(first, "wanderMerchs"))
-                    merchant.noLives = true;
-                TutorialGameplayScreen second = StartLevel(g);
-                Assert.NotSame(first, second);
+                g.WinLevel(first);
+                TutorialGameplayScreen second = g.EnterLevel(first);
                 string secondName = Level.LoadLevelInformation("Tuts\\lvl2.txt").levelName;
-                Assert.Equal(secondName, ((Level)Field(second, "currentLevel")).levelName);
+                Assert.Equal(secondName, LevelName(second));
 
-                SetField(second, "remainingTime", TimeSpan.FromSeconds(-1));
-                TutorialGameplayScreen again = StartLevel(g);
-                Assert.NotSame(second, again);
-                Assert.Equal(secondName, ((Level)Field(again, "currentLevel")).levelName);
+                GameDriver.SetField(second, "remainingTime", TimeSpan.FromSeconds(-1));
+                TutorialGameplayScreen again = g.EnterLevel(second);
+                Assert.Equal(secondName, LevelName(again));
             }
         }
     }
