@@ -87,8 +87,6 @@ namespace Microsoft.Xna.Framework.Input
             return (buttons & button) != 0 ? ButtonState.Pressed : ButtonState.Released;
         }
 
-        public ButtonState Up { get { return Get(Buttons.DPadUp); } }
-        public ButtonState Down { get { return Get(Buttons.DPadDown); } }
         public ButtonState Left { get { return Get(Buttons.DPadLeft); } }
         public ButtonState Right { get { return Get(Buttons.DPadRight); } }
     }
