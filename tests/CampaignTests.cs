@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Input;
@@ -69,12 +68,7 @@ namespace Solrizo.Tests
             using (var g = new GameDriver(storage))
             {
                 g.Until<MainMenuScreen>();
-                g.Press(PlayerIndex.One, Buttons.DPadDown);
-                g.Press(PlayerIndex.One, Buttons.A);
-                g.Until<SetupScreen>();
-                g.Press(PlayerIndex.One, Buttons.DPadDown);
-                g.Press(PlayerIndex.One, Buttons.A);
-                GameplayScreen resumed = g.EnterLevel<GameplayScreen>(null);
+                GameplayScreen resumed = ChooseContinueSavedGame(g);
 
                 Assert.Equal(secondLevelName, GameDriver.Field<Level>(resumed, "currentLevel").levelName);
                 Assert.Equal(20, GameDriver.Field<List<Level>>(resumed, "levels").Count);
@@ -180,15 +174,21 @@ namespace Solrizo.Tests
             g.Screens.data.Level = 1;
             g.Screens.data.myScore = score;
             g.Screens.data.Lives = lives;
+            GameplayScreen level = ChooseContinueSavedGame(g);
+            Assert.Equal(score, level.Players[0].Score);
+            Assert.Equal(lives, level.Players[0].Lives);
+            return level;
+        }
+
+        /// <summary>From the main menu, Play the Campaign, Continue Saved Game; returns the level.</summary>
+        static GameplayScreen ChooseContinueSavedGame(GameDriver g)
+        {
             g.Press(PlayerIndex.One, Buttons.DPadDown);
             g.Press(PlayerIndex.One, Buttons.A);
             g.Until<SetupScreen>();
             g.Press(PlayerIndex.One, Buttons.DPadDown);
             g.Press(PlayerIndex.One, Buttons.A);
-            GameplayScreen level = g.EnterLevel<GameplayScreen>(null);
-            Assert.Equal(score, level.Players[0].Score);
-            Assert.Equal(lives, level.Players[0].Lives);
-            return level;
+            return g.EnterLevel<GameplayScreen>(null);
         }
 
         /// <summary>Takes the ship's health away and steps frames until it has sunk and lost a life.</summary>

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
@@ -56,6 +55,18 @@ namespace Solrizo.Tests
             g.Press(Two, Buttons.A);
             g.Press(One, Buttons.A);
             return WaitFor<SetupMultiplayerScreen>(g);
+        }
+
+        /// <summary>
+        /// From the main menu, green against red on the trial level; returns the running match.
+        /// </summary>
+        static MultiplayerGameplayScreen StartMatch(GameDriver g)
+        {
+            g.Until<MainMenuScreen>();
+            OpenTeamSelect(g);
+            JoinTwoAndStart(g);
+            g.Press(One, Buttons.A);
+            return g.Until<MultiplayerGameplayScreen>();
         }
 
         static Player[] PlayersOf(MultiplayerGameplayScreen match)
@@ -146,15 +157,10 @@ namespace Solrizo.Tests
         {
             using (var g = new GameDriver())
             {
-                g.Until<MainMenuScreen>();
-                OpenTeamSelect(g);
-                JoinTwoAndStart(g);
-                g.Press(One, Buttons.A);
-                MultiplayerGameplayScreen match = g.Until<MultiplayerGameplayScreen>();
+                MultiplayerGameplayScreen match = StartMatch(g);
 
                 // Both afloat with no gold: the clock is run down to its last second.
-                typeof(MultiplayerGameplayScreen).GetField("remainingTime", BindingFlags.NonPublic | BindingFlags.Instance)
-                    .SetValue(match, TimeSpan.FromSeconds(1));
+                GameDriver.SetField(match, "remainingTime", TimeSpan.FromSeconds(1));
                 g.Frames(50);
                 Assert.Contains(match, g.Stack);
                 MultiplayerCompletedScreen results = g.Until<MultiplayerCompletedScreen>(200);
@@ -169,11 +175,7 @@ namespace Solrizo.Tests
         {
             using (var g = new GameDriver())
             {
-                g.Until<MainMenuScreen>();
-                OpenTeamSelect(g);
-                JoinTwoAndStart(g);
-                g.Press(One, Buttons.A);
-                MultiplayerGameplayScreen match = g.Until<MultiplayerGameplayScreen>();
+                MultiplayerGameplayScreen match = StartMatch(g);
 
                 // Both last boats go down on the same frame, long before the clock runs out.
                 foreach (Player player in PlayersOf(match))
