@@ -104,12 +104,7 @@ namespace Solrizo.Tests
             using (var g = new GameDriver(storage))
             {
                 g.Until<MainMenuScreen>();
-                for (int i = 0; i < 3; i++)
-                    g.Press(PlayerIndex.One, Buttons.DPadDown);
-                // One frame of A: the high-score screen leaves while A is held.
-                g.Hold(PlayerIndex.One, Buttons.A);
-                g.Frames(1);
-                g.Release(PlayerIndex.One);
+                g.ChooseEntry(3);
                 HighScoreScreen table = g.Until<HighScoreScreen>();
 
                 FileUtility.HighScoreData data = GameDriver.Field<FileUtility.HighScoreData>(table, "data");

@@ -80,6 +80,19 @@ namespace Solrizo.Tests
             Frames(3);
         }
 
+        /// <summary>
+        /// Moves down the menu to the entry and chooses it with A held for one frame only, for
+        /// screens that leave while A is held.
+        /// </summary>
+        public void ChooseEntry(int entry)
+        {
+            for (int i = 0; i < entry; i++)
+                Press(PlayerIndex.One, Buttons.DPadDown);
+            Hold(PlayerIndex.One, Buttons.A);
+            Frames(1);
+            Release(PlayerIndex.One);
+        }
+
         public void Hold(PlayerIndex pad, params Buttons[] buttons)
         {
             GamePad.SetState(pad, new GamePadState(Vector2.Zero, Vector2.Zero, 0, 0, buttons));

@@ -7,7 +7,8 @@ using Xunit;
 namespace Solrizo.Tests
 {
     /// <summary>
-    /// Start-up, the high-score table kept in storage, its reset, and quitting from the main menu.
+    /// Start-up, the high-score table kept in storage, its reset, the credits, and quitting from the
+    /// main menu.
     /// </summary>
     public class MainMenuTests
     {
@@ -94,6 +95,32 @@ namespace Solrizo.Tests
                 Assert.Equal("Admiral Brinewood", g.Screens.data.PlayerName[0]);
                 Assert.DoesNotContain("Anne Bonny", g.Screens.data.PlayerName);
                 Assert.Equal(4, g.Screens.data.Level);
+            }
+        }
+
+        [Fact]
+        public void CreditsOpenFromTheMenuXFlipsToTheLegalOverlayAndAReturnsToTheMainMenu()
+        {
+            using (GameDriver g = new GameDriver())
+            {
+                MainMenuScreen menu = g.Until<MainMenuScreen>();
+                g.Frames(2);
+
+                // Credits is the sixth entry.
+                g.ChooseEntry(5);
+                CreditsScreen credits = g.Until<CreditsScreen>();
+                Assert.False(GameDriver.Field<bool>(credits, "showLegal"));
+
+                g.Press(PlayerIndex.Two, Buttons.X);
+                Assert.True(GameDriver.Field<bool>(credits, "showLegal"));
+                g.Press(PlayerIndex.One, Buttons.X);
+                Assert.False(GameDriver.Field<bool>(credits, "showLegal"));
+
+                // Well before the screen's own 45 seconds run out.
+                g.Press(PlayerIndex.One, Buttons.A);
+                MainMenuScreen next = g.Until<MainMenuScreen>(120);
+                Assert.NotSame(menu, next);
+                Assert.DoesNotContain(g.Stack, s => s is CreditsScreen);
             }
         }
     }

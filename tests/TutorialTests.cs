@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
 using Xunit;
@@ -6,7 +7,8 @@ using Xunit;
 namespace Solrizo.Tests
 {
     /// <summary>
-    /// The tutorial from the main menu: a won level gives way to the next, a lost one starts again.
+    /// The tutorial from the main menu: a won level gives way to the next, a lost one starts again,
+    /// and broadsides and mines work on the first level.
     /// </summary>
     public class TutorialTests
     {
@@ -15,17 +17,21 @@ namespace Solrizo.Tests
             return GameDriver.Field<Level>(level, "currentLevel").levelName;
         }
 
+        static TutorialGameplayScreen StartTutorial(GameDriver g)
+        {
+            g.Until<MainMenuScreen>();
+            g.Press(PlayerIndex.One, Buttons.A);
+            g.Until<SetupScreen>();
+            g.Press(PlayerIndex.One, Buttons.A);
+            return g.EnterLevel<TutorialGameplayScreen>(null);
+        }
+
         [Fact]
         public void WinningTheFirstLevelStartsTheSecondAndRunningOutOfTimeRestartsIt()
         {
             using (GameDriver g = new GameDriver())
             {
-                g.Until<MainMenuScreen>();
-                g.Press(PlayerIndex.One, Buttons.A);
-                g.Until<SetupScreen>();
-                g.Press(PlayerIndex.One, Buttons.A);
-
-                TutorialGameplayScreen first = g.EnterLevel<TutorialGameplayScreen>(null);
+                TutorialGameplayScreen first = StartTutorial(g);
                 Assert.Equal(Level.LoadLevelInformation("Tuts\\lvl1.txt").levelName, LevelName(first));
                 g.Frames(30);
                 Assert.True(first.IsActive);
@@ -38,6 +44,52 @@ namespace Solrizo.Tests
                 GameDriver.SetField(second, "remainingTime", TimeSpan.FromSeconds(-1));
                 TutorialGameplayScreen again = g.EnterLevel(second);
                 Assert.Equal(secondName, LevelName(again));
+            }
+        }
+
+        [Fact]
+        public void BroadsidesSinkTheMerchantForGoldAndTheNextLevelAndXDropsAMine()
+        {
+            using (GameDriver g = new GameDriver())
+            {
+                TutorialGameplayScreen first = StartTutorial(g);
+                Player player = first.Players[0];
+                WanderMerchant merchant = GameDriver.Field<WanderMerchant[]>(first, "wanderMerchs").Single();
+
+                Assert.Equal(5, player.Mines);
+                g.Press(PlayerIndex.One, Buttons.X);
+                Assert.Equal(4, player.Mines);
+
+                // The ship lies 300 off the merchant, square to its own heading, so a broadside
+                // bears on it.
+                Ship ship = player.myShip;
+                Vector3 beam = Vector3.Normalize(new Vector3(ship.velocity.Z, 0, -ship.velocity.X));
+                ship.position = ship.newPosition = new Vector3(merchant.position.X, ship.position.Y, merchant.position.Z) + beam * 300;
+
+                // B is pressed every eighth frame and the merchant's health read every frame: each
+                // side ball that hits takes three times its damage of 3.
+                int hits = 0;
+                for (int frame = 0; frame < 1200 && !merchant.isSinking; frame++)
+                {
+                    if (frame % 8 == 0)
+                        g.Hold(PlayerIndex.One, Buttons.B);
+                    else
+                        g.Release(PlayerIndex.One);
+                    int before = merchant.health;
+                    g.Frames(1);
+                    if (merchant.health < before)
+                    {
+                        Assert.Equal(before - 9, merchant.health);
+                        hits++;
+                    }
+                }
+                g.Release(PlayerIndex.One);
+                Assert.True(merchant.isSinking);
+                Assert.Equal(12, hits);
+                Assert.Equal(50, player.Score);
+
+                TutorialGameplayScreen second = g.EnterLevel(first);
+                Assert.Equal(Level.LoadLevelInformation("Tuts\\lvl2.txt").levelName, LevelName(second));
             }
         }
     }
