@@ -77,7 +77,7 @@ namespace Solrizo
 
             foreach (ModelMesh mesh in model.Meshes)
             {
-                BoundingSphere.CreateMerged(myBoundingSphere, mesh.BoundingSphere);
+                myBoundingSphere = BoundingSphere.CreateMerged(myBoundingSphere, mesh.BoundingSphere);
             }
             myBoundingSphere.Radius *= scale;
             myWaterHeight = waterheight;
@@ -141,7 +141,8 @@ namespace Solrizo
                 }
 
 
-                float lowestDistance = 0;
+                // Stays at float.MaxValue when no ship is active, so nobody is attacked.
+                float lowestDistance = float.MaxValue;
                 Vector2 currentPos = new Vector2(position.X, position.Z);
                 Vector2 newPos = new Vector2(0, 0);
                 for (int i = 0; i < opponents.Length; i++)
@@ -243,7 +244,7 @@ namespace Solrizo
             float oppDistance = Vector2.Distance(currentPos, oppPos);
             // Shots are taken only within 1500 units. On difficulty 2 each shot also launches a
             // mine.
-            if (oppDistance < 1500 && timeSinceLastAttack.Milliseconds > 500)
+            if (oppDistance < 1500 && timeSinceLastAttack.TotalMilliseconds > 500)
             {
                 FireCannonBall(opponent);
                 if (difficulty == 2)
@@ -264,7 +265,7 @@ namespace Solrizo
             {
                 Vector3 target = new Vector3(opponent.myShip.position.X, opponent.myShip.position.Y, opponent.myShip.position.Z);
                 seek = Seek(target, opponent);
-                Steering avoidMines2 = new Steering();
+                Steering avoidMines2 = AvoidMines(allPlayers);
 
                 minesteer.velocity += seekWeighting * seek.velocity;
                 minesteer.rotation += seekWeighting * seek.rotation;

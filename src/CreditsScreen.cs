@@ -45,8 +45,8 @@ namespace Solrizo
         #endregion
 
         /// <summary>
-        /// The states from the last frame, one per player. They let X toggle only on a press edge
-        /// and not on every frame it is held.
+        /// The states from the last frame, one per player. They let X toggle, and the other buttons
+        /// leave, only on a press edge and not on every frame a button is held.
         /// </summary>
         GamePadState previousGamePad1State;
         GamePadState previousGamePad2State;
@@ -98,6 +98,12 @@ namespace Solrizo
             creditsOverlay = content.Load<Texture2D>("Textures\\creditsOverlay");
             legalOverlay = content.Load<Texture2D>("Textures\\legalOverlay");
             
+            // The pads as the screen opens, so a button still held from the menu is no press.
+            previousGamePad1State = GamePad.GetState(PlayerIndex.One);
+            previousGamePad2State = GamePad.GetState(PlayerIndex.Two);
+            previousGamePad3State = GamePad.GetState(PlayerIndex.Three);
+            previousGamePad4State = GamePad.GetState(PlayerIndex.Four);
+
             // reset the game timer
             ScreenManager.Game.ResetElapsedTime();
 
@@ -134,26 +140,27 @@ namespace Solrizo
             GamePadState gamePad4State = GamePad.GetState(PlayerIndex.Four);
 
             // check inputs in case to start game
-            // if any of these gamepad buttons is hit, move on
-            if (gamePad1State.IsButtonDown(Buttons.Start) ||
-                gamePad1State.IsButtonDown(Buttons.A) ||
-                gamePad1State.IsButtonDown(Buttons.Back) ||
-                gamePad1State.IsButtonDown(Buttons.B) ||
-                gamePad2State.IsButtonDown(Buttons.Start) ||
-                gamePad2State.IsButtonDown(Buttons.A) ||
-                gamePad2State.IsButtonDown(Buttons.Back) ||
-                gamePad2State.IsButtonDown(Buttons.B) ||
-                gamePad3State.IsButtonDown(Buttons.Start) ||
-                gamePad3State.IsButtonDown(Buttons.A) ||
-                gamePad3State.IsButtonDown(Buttons.Back) ||
-                gamePad3State.IsButtonDown(Buttons.B) ||
-                gamePad4State.IsButtonDown(Buttons.Start) ||
-                gamePad4State.IsButtonDown(Buttons.A) ||
-                gamePad4State.IsButtonDown(Buttons.Back) ||
-                gamePad4State.IsButtonDown(Buttons.B))
+            // if any of these gamepad buttons goes down while the screen is active, move on
+            if (IsActive &&
+                ((gamePad1State.IsButtonDown(Buttons.Start) && !previousGamePad1State.IsButtonDown(Buttons.Start)) ||
+                (gamePad1State.IsButtonDown(Buttons.A) && !previousGamePad1State.IsButtonDown(Buttons.A)) ||
+                (gamePad1State.IsButtonDown(Buttons.Back) && !previousGamePad1State.IsButtonDown(Buttons.Back)) ||
+                (gamePad1State.IsButtonDown(Buttons.B) && !previousGamePad1State.IsButtonDown(Buttons.B)) ||
+                (gamePad2State.IsButtonDown(Buttons.Start) && !previousGamePad2State.IsButtonDown(Buttons.Start)) ||
+                (gamePad2State.IsButtonDown(Buttons.A) && !previousGamePad2State.IsButtonDown(Buttons.A)) ||
+                (gamePad2State.IsButtonDown(Buttons.Back) && !previousGamePad2State.IsButtonDown(Buttons.Back)) ||
+                (gamePad2State.IsButtonDown(Buttons.B) && !previousGamePad2State.IsButtonDown(Buttons.B)) ||
+                (gamePad3State.IsButtonDown(Buttons.Start) && !previousGamePad3State.IsButtonDown(Buttons.Start)) ||
+                (gamePad3State.IsButtonDown(Buttons.A) && !previousGamePad3State.IsButtonDown(Buttons.A)) ||
+                (gamePad3State.IsButtonDown(Buttons.Back) && !previousGamePad3State.IsButtonDown(Buttons.Back)) ||
+                (gamePad3State.IsButtonDown(Buttons.B) && !previousGamePad3State.IsButtonDown(Buttons.B)) ||
+                (gamePad4State.IsButtonDown(Buttons.Start) && !previousGamePad4State.IsButtonDown(Buttons.Start)) ||
+                (gamePad4State.IsButtonDown(Buttons.A) && !previousGamePad4State.IsButtonDown(Buttons.A)) ||
+                (gamePad4State.IsButtonDown(Buttons.Back) && !previousGamePad4State.IsButtonDown(Buttons.Back)) ||
+                (gamePad4State.IsButtonDown(Buttons.B) && !previousGamePad4State.IsButtonDown(Buttons.B))))
             {
-                // This tests held state, not a press edge, so a button still held when the screen
-                // opens sends the player straight back to the menu.
+                // A press edge, so a button still held when the screen opens does not send the
+                // player straight back, and once the screen is leaving it loads nothing more.
                 LoadingScreen.Load(ScreenManager, false, false, null, new BackgroundScreen(false), new MainMenuScreen(game, this.ScreenManager.trialMode));
             }
 
@@ -175,9 +182,8 @@ namespace Solrizo
                 // decrement screen time, and if zero, quit
                 screenTime = screenTime.Subtract(gameTime.ElapsedGameTime);
 
-                // Seconds is the whole-seconds part and stays 0 until the span is at least a full
-                // second below zero. The 45 second timer therefore moves on at about 46 seconds.
-                if (screenTime.Seconds < 0)
+                // The whole span is compared, so the 45 second timer moves on at 45 seconds.
+                if (screenTime < TimeSpan.Zero)
                 {
                     LoadingScreen.Load(ScreenManager, false, false, null, new BackgroundScreen(false), new MainMenuScreen(game, this.ScreenManager.trialMode));
                 }

@@ -51,7 +51,7 @@ namespace Solrizo
 
             foreach (ModelMesh mesh in model.Meshes)
             {
-                BoundingSphere.CreateMerged(myBoundingSphere, mesh.BoundingSphere);
+                myBoundingSphere = BoundingSphere.CreateMerged(myBoundingSphere, mesh.BoundingSphere);
             }
 
             // scale must be assigned before this line. With scale 10, a mesh radius of 5 becomes a
@@ -103,7 +103,7 @@ namespace Solrizo
                 if (enrageLevel == 1)
                 {
                     // Starts from the first active player. Index 0 is kept when no player is
-                    // active.
+                    // active, and then closestDis stays at float.MaxValue, out of every range.
                     int closestID = 0;
                     for (int i1 = 0; i1 < opponents.Length; i1++)
                     {
@@ -113,7 +113,7 @@ namespace Solrizo
                             break;
                         }
                     }
-                    float closestDis = 0;
+                    float closestDis = float.MaxValue;
                     Vector2 enemyPos = new Vector2(position.X, position.Z);
                     Vector2 playerPos = new Vector2(0, 0);
                     for (int j = 0; j < opponents.Length; j++)
@@ -153,7 +153,7 @@ namespace Solrizo
                             break;
                         }
                     }
-                    float closestDis = 0;
+                    float closestDis = float.MaxValue;
                     Vector2 enemyPos = new Vector2(position.X, position.Z);
                     Vector2 playerPos = new Vector2(0, 0);
                     for (int j = 0; j < opponents.Length; j++)
@@ -195,7 +195,7 @@ namespace Solrizo
                             break;
                         }
                     }
-                    float closestDis = 0;
+                    float closestDis = float.MaxValue;
                     Vector2 enemyPos = new Vector2(position.X, position.Z);
                     Vector2 playerPos = new Vector2(0, 0);
                     for (int j = 0; j < opponents.Length; j++)
@@ -218,8 +218,9 @@ namespace Solrizo
                             }
                         }
                     }
-                    // Level 3 attacks with no range limit.
-                    Attack(gameTime, opponents[closestID], heightMapInfo, hunters);
+                    // Level 3 attacks with no range limit, once some player's ship is active.
+                    if (closestDis < float.MaxValue)
+                        Attack(gameTime, opponents[closestID], heightMapInfo, hunters);
                 }
             }
             // end enemy AI
@@ -310,7 +311,7 @@ namespace Solrizo
             Vector2 targetPos = new Vector2(opponent.myShip.position.X, opponent.myShip.position.Z);
             float dis = Vector2.Distance(hunterPos, targetPos);
             // pursue
-            if (dis < 500 && timeSinceLastAttack.Milliseconds > 750)
+            if (dis < 500 && timeSinceLastAttack.TotalMilliseconds > 750)
             {
                 FireCannonBall(opponent);
                 // The cooldown restarts even when every pooled ball is already in flight and
@@ -411,8 +412,9 @@ namespace Solrizo
 
             foreach (Hunter hunter in hunters)
             {
-                // A hunter at exactly this ship's position is skipped.
-                if (hunter.position != position)
+                // A hunter at exactly this ship's position is skipped, and so is one that has sunk
+                // for good.
+                if (hunter.position != position && hunter.isActive)
                 {
                     distance = Vector3.Distance(position, hunter.position);
                     if (distance < avoideRad)

@@ -34,6 +34,12 @@ namespace Solrizo
         bool won;
         bool gamePlayed;
 
+        // The pads' states from the last frame, so Start and A leave only on a press edge.
+        GamePadState previousInput1;
+        GamePadState previousInput2;
+        GamePadState previousInput3;
+        GamePadState previousInput4;
+
         #endregion
 
         /// <summary>
@@ -84,6 +90,14 @@ namespace Solrizo
                 data = ScreenManager.data;
             else
                 data = ScreenManager.CreateScores();
+            CheckForIllegalCharacters();
+
+            // The pads as the screen opens, so a button still held from the last screen is no
+            // press.
+            previousInput1 = GamePad.GetState(PlayerIndex.One);
+            previousInput2 = GamePad.GetState(PlayerIndex.Two);
+            previousInput3 = GamePad.GetState(PlayerIndex.Three);
+            previousInput4 = GamePad.GetState(PlayerIndex.Four);
 
             // Resets the game clock, so the time spent loading is not counted as a long first
             // frame against the countdown.
@@ -160,10 +174,13 @@ namespace Solrizo
             GamePadState input3 = GamePad.GetState(PlayerIndex.Three);
             GamePadState input4 = GamePad.GetState(PlayerIndex.Four);
 
-            // Only Start or A on any pad exits the screen. This check is made even while the
-            // screen is not active.
-            if (input1.IsButtonDown(Buttons.Start) || input1.IsButtonDown(Buttons.A) || input2.IsButtonDown(Buttons.Start) || input2.IsButtonDown(Buttons.A)
-                || input3.IsButtonDown(Buttons.Start) || input3.IsButtonDown(Buttons.A) || input4.IsButtonDown(Buttons.Start) || input4.IsButtonDown(Buttons.A))
+            // Only Start or A going down on any pad exits the screen, and only while it is active,
+            // so a held button neither skips the table nor loads again while the screen leaves.
+            if (IsActive &&
+                ((input1.IsButtonDown(Buttons.Start) && !previousInput1.IsButtonDown(Buttons.Start)) || (input1.IsButtonDown(Buttons.A) && !previousInput1.IsButtonDown(Buttons.A))
+                || (input2.IsButtonDown(Buttons.Start) && !previousInput2.IsButtonDown(Buttons.Start)) || (input2.IsButtonDown(Buttons.A) && !previousInput2.IsButtonDown(Buttons.A))
+                || (input3.IsButtonDown(Buttons.Start) && !previousInput3.IsButtonDown(Buttons.Start)) || (input3.IsButtonDown(Buttons.A) && !previousInput3.IsButtonDown(Buttons.A))
+                || (input4.IsButtonDown(Buttons.Start) && !previousInput4.IsButtonDown(Buttons.Start)) || (input4.IsButtonDown(Buttons.A) && !previousInput4.IsButtonDown(Buttons.A))))
             {
                 // After more than 20 levels the credits are shown instead of the menu. Both exits
                 // pass the same trial flag and leave the same way.
@@ -178,9 +195,8 @@ namespace Solrizo
                 // The countdown is only reduced while the screen is active, so time spent in a
                 // transition or under another screen does not count.
                 screenTime = screenTime.Subtract(gameTime.ElapsedGameTime);
-                // Seconds is the whole-second part of the time, so this becomes true only once the
-                // remainder reaches -1 s, about 21 s after the start.
-                if (screenTime.Seconds < 0)
+                // The whole span is compared, so this becomes true 20 s after the start.
+                if (screenTime < TimeSpan.Zero)
                 {
                     if (ScreenManager.levelsPlayed > 20)
                         LoadingScreen.Load(ScreenManager, false, false, null, new CreditsScreen(game));
@@ -188,6 +204,11 @@ namespace Solrizo
                         LoadingScreen.Load(ScreenManager, false, false, null, new BackgroundScreen(false), new MainMenuScreen(game, ScreenManager.trialMode));
                 }
             }
+
+            previousInput1 = input1;
+            previousInput2 = input2;
+            previousInput3 = input3;
+            previousInput4 = input4;
         }
 
         /// <summary>

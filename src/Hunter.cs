@@ -91,9 +91,9 @@ namespace Solrizo
                         break;
                     }
                 }
-                // If no player is active, closestDistance stays 0. The range check below then
-                // passes and Attack is still called on opponents[closestOpponent].
-                float closestDistance = 0;
+                // If no player is active, closestDistance stays at float.MaxValue, so the range
+                // check below fails and nobody is attacked.
+                float closestDistance = float.MaxValue;
                 Vector2 shipPos = new Vector2(position.X, position.Z);
                 Vector2 opponentPos = new Vector2(0, 0);
                 for (int i = 0; i < opponents.Length; i++)
@@ -179,9 +179,9 @@ namespace Solrizo
             Vector2 shipPos = new Vector2(position.X, position.Z);
             Vector2 opponentPos = new Vector2(opponent.myShip.position.X, opponent.myShip.position.Z);
             float distance = Vector2.Distance(shipPos, opponentPos);
-            // Milliseconds is the 0–999 part of the elapsed time. Together with the reset below,
-            // shots are spaced by at least about 0.75 s while the target stays in range.
-            if ((distance < 500) && (timeSinceLastAttack.Milliseconds > 750))
+            // The whole elapsed time is compared. Together with the reset below, shots are spaced
+            // by 0.75 s while the target stays in range.
+            if ((distance < 500) && (timeSinceLastAttack.TotalMilliseconds > 750))
             {
                 FireCannonBall(opponent);
                 timeSinceLastAttack = TimeSpan.Zero;
@@ -292,8 +292,9 @@ namespace Solrizo
             Steering otherrotation;
             foreach (Hunter hunter in hunters)
             {
-                // Skips any hunter at exactly this position, which includes this ship itself.
-                if (hunter.position != position)
+                // Skips any hunter at exactly this position, which includes this ship itself, and
+                // any hunter that has sunk for good.
+                if (hunter.position != position && hunter.isActive)
                 {
                     distance = Vector3.Distance(position, hunter.position);
                     if (distance < avoidRadius)

@@ -87,8 +87,9 @@ namespace Solrizo
         public string GetKeyboardInput()
         {
             // The first call opens the keyboard and returns null. Later calls return null until it
-            // completes, then hand back the text once and clear the handle.
-            if (KeyboardResult == null && !Guide.IsVisible)
+            // completes, then hand back the text once and clear the handle. The keyboard is opened
+            // only once, so a cancelled entry (null text) is not asked for again.
+            if (KeyboardResult == null && !Guide.IsVisible && !useKeyboardResult)
             {
                 //"Live profile" required on xbox 360 - log in required
                 string title = "Name";
@@ -134,22 +135,22 @@ namespace Solrizo
             }
             base.Update(gameTime, otherScreenHasFocus, coveredByOtherScreen);
 
-            // Only controller one is read here, not controllingPlayerIndex.
-            GamePadState gamestate = GamePad.GetState(PlayerIndex.One);
+            // Only the controlling player's controller is read here.
+            GamePadState gamestate = GamePad.GetState(controllingPlayerIndex);
             if (gamestate.IsButtonDown(Buttons.Start) || gamestate.IsButtonDown(Buttons.A))
             {
                 LoadingScreen.Load(ScreenManager, false, false, null, new BackgroundScreen(false), new MainMenuScreen(game, ScreenManager.trialMode));
+                return;
             }
             if (IsActive)
             {
                 screenTime = screenTime.Subtract(gameTime.ElapsedGameTime);
 
-                // Seconds is the whole-second part, truncated toward zero. It turns negative only
-                // once a full second past zero has gone, about 31 seconds in.
-                if (screenTime.Seconds < 0)
+                // The whole span is compared, so it turns negative 30 seconds in.
+                if (screenTime < TimeSpan.Zero)
                 {
                     LoadingScreen.Load(ScreenManager, false, false, null, new BackgroundScreen(false), new MainMenuScreen(game, ScreenManager.trialMode));
-
+                    return;
                 }
             }
             // Score[4] is the fifth entry, so the table must hold at least five scores. A result

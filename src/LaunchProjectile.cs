@@ -112,16 +112,15 @@ namespace Solrizo
                         loadedTwo = 1;
                     }
                     // The branches fold the angle into a quadrant and pick signs per quadrant;
-                    // angles exactly on 0, pi/2 or -pi/2, or between -pi and -pi/2 when no earlier
-                    // branch matches, can leave xDir and zDir at zero, so that ball moves only
-                    // with the ship's velocity.
+                    // the bounds 0, pi/2, pi and -pi/2 each fall in one of them, so every heading
+                    // gives the ball a direction.
                     float shotDirection = cannonBall.orientation.Y;
                     float xDir = 0;
                     float zDir = 0;
                     //we need to determine how the sin and cos results of our orientation affect our velocity vector
                     //we are localizing the orientation vector to a multiple of 90 degrees and doing different
                     //transformations of the direction vector to account for this
-                    if (shotDirection > 0 && shotDirection < MathHelper.PiOver2)
+                    if (shotDirection >= 0 && shotDirection < MathHelper.PiOver2)
                     {
                         xDir = (float)Math.Sin(shotDirection);
                         zDir = (float)Math.Cos(shotDirection);
@@ -130,7 +129,7 @@ namespace Solrizo
                     {
                         // The second test (negative and below -pi) catches angles less than -pi,
                         // which get folded by adding pi and negating.
-                        if ((shotDirection > 0 && shotDirection < MathHelper.Pi) || (shotDirection < 0 && shotDirection < -MathHelper.Pi))
+                        if ((shotDirection > 0 && shotDirection <= MathHelper.Pi) || (shotDirection < 0 && shotDirection < -MathHelper.Pi))
                         {
                             if (shotDirection > 0)
                             {
@@ -173,7 +172,7 @@ namespace Solrizo
                             }
                             else
                             {
-                                if (shotDirection < 0 && shotDirection > -MathHelper.PiOver2)
+                                if (shotDirection < 0 && shotDirection >= -MathHelper.PiOver2)
                                 {
                                     xDir = (float)Math.Sin(Math.Abs(shotDirection));
                                     zDir = (float)Math.Cos(Math.Abs(shotDirection));
@@ -222,9 +221,11 @@ namespace Solrizo
                     cannonBall.position.Y = playerShip.position.Y + 15;
                     cannonBall.position.Z = playerShip.position.Z;
 
-                    // Normalizing a zero vector gives NaN in XNA, so firing from a stationary ship
-                    // produces a NaN velocity.
+                    // Normalizing a zero vector gives NaN in XNA, so a stationary ship fires along
+                    // its heading instead.
                     Vector2 v = new Vector2(playerShip.velocity.X, playerShip.velocity.Z);
+                    if (v.Length() == 0)
+                        v = new Vector2((float)Math.Sin(playerShip.orientation.Y), (float)Math.Cos(playerShip.orientation.Y));
                     v.Normalize();
                     // The forward shot adds 20 units along the ship's heading of travel to the
                     // ship's unscaled velocity.
@@ -268,14 +269,14 @@ namespace Solrizo
                     float shotDirection = cannonBall.orientation.Y;
                     float xDir = 0;
                     float zDir = 0;
-                    if (shotDirection > 0 && shotDirection < MathHelper.PiOver2)
+                    if (shotDirection >= 0 && shotDirection < MathHelper.PiOver2)
                     {
                         xDir = (float)Math.Sin(shotDirection);
                         zDir = (float)Math.Cos(shotDirection);
                     }
                     else
                     {
-                        if ((shotDirection > 0 && shotDirection < MathHelper.Pi) || (shotDirection < 0 && shotDirection < -MathHelper.Pi))
+                        if ((shotDirection > 0 && shotDirection <= MathHelper.Pi) || (shotDirection < 0 && shotDirection < -MathHelper.Pi))
                         {
                             if (shotDirection > 0)
                             {
@@ -314,7 +315,7 @@ namespace Solrizo
                             }
                             else
                             {
-                                if (shotDirection < 0 && shotDirection > -MathHelper.PiOver2)
+                                if (shotDirection < 0 && shotDirection >= -MathHelper.PiOver2)
                                 {
                                     xDir = (float)Math.Sin(Math.Abs(shotDirection));
                                     zDir = (float)Math.Cos(Math.Abs(shotDirection));
@@ -377,14 +378,14 @@ namespace Solrizo
                     float shotDirection = cannonBall.orientation.Y;
                     float xDir = 0;
                     float zDir = 0;
-                    if (shotDirection > 0 && shotDirection < MathHelper.PiOver2)
+                    if (shotDirection >= 0 && shotDirection < MathHelper.PiOver2)
                     {
                         xDir = (float)Math.Sin(shotDirection);
                         zDir = (float)Math.Cos(shotDirection);
                     }
                     else
                     {
-                        if ((shotDirection > 0 && shotDirection < MathHelper.Pi) || (shotDirection < 0 && shotDirection < -MathHelper.Pi))
+                        if ((shotDirection > 0 && shotDirection <= MathHelper.Pi) || (shotDirection < 0 && shotDirection < -MathHelper.Pi))
                         {
                             if (shotDirection > 0)
                             {
@@ -423,7 +424,7 @@ namespace Solrizo
                             }
                             else
                             {
-                                if (shotDirection < 0 && shotDirection > -MathHelper.PiOver2)
+                                if (shotDirection < 0 && shotDirection >= -MathHelper.PiOver2)
                                 {
                                     xDir = (float)Math.Sin(Math.Abs(shotDirection));
                                     zDir = (float)Math.Cos(Math.Abs(shotDirection));
@@ -469,7 +470,10 @@ namespace Solrizo
 
                     // The flipped normalized velocity aims the shot astern; the ship's own
                     // velocity is still added, so at high speed the ball can still move forward.
+                    // A stationary ship uses its heading, as the forward shot does.
                     Vector2 v = new Vector2(playerShip.velocity.X, playerShip.velocity.Z);
+                    if (v.Length() == 0)
+                        v = new Vector2((float)Math.Sin(playerShip.orientation.Y), (float)Math.Cos(playerShip.orientation.Y));
                     v.Normalize();
                     v *= -1;
                     cannonBall.velocity.X = playerShip.velocity.X + v.X * 10;

@@ -115,7 +115,7 @@ namespace Solrizo
 
             // Levels are read from Content\Levels under the title's install location. Malformed
             // XML makes Deserialize throw InvalidOperationException.
-            using (Stream stream = File.Open(path, FileMode.OpenOrCreate, FileAccess.Read))
+            using (Stream stream = File.Open(path, FileMode.Open, FileAccess.Read))
             {
                 XmlSerializer serializer = new XmlSerializer(typeof(Level));
                 return (Level)serializer.Deserialize(stream);

@@ -48,7 +48,7 @@ namespace Solrizo
 
             foreach (ModelMesh mesh in model.Meshes)
             {
-                BoundingSphere.CreateMerged(boundingSphere, mesh.BoundingSphere);
+                boundingSphere = BoundingSphere.CreateMerged(boundingSphere, mesh.BoundingSphere);
             }
             boundingSphere.Radius *= scale;
             boundingSphere.Center = position;

@@ -350,8 +350,8 @@ namespace Solrizo
 			enragedHunters = new EnrageHunter[EnrageHunterNumber];
 			for (int i = 0; i < EnrageHunterNumber; i++)
 			{
-				// create the enraged hunter at the hunter spawn locations
-				enragedHunters[i] = new EnrageHunter(Content, hunterSpawns[i], waterheight);
+				// create the enraged hunter at the enraged spawn locations
+				enragedHunters[i] = new EnrageHunter(Content, enragedSpawns[i], waterheight);
 			}
 
 			// instantiate the nautilus
@@ -585,6 +585,16 @@ namespace Solrizo
 		public override void UnloadContent()
 		{
 			Content.Unload();
+
+			// What LoadContent made with new is released too, and the ocean noise stops however
+			// the match was left.
+			foreach (RenderTarget2D target in renderTargets)
+				target.Dispose();
+			foreach (Texture2D texture in viewportTextures)
+				texture.Dispose();
+			newDepthStencilBuffer.Dispose();
+			spriteBatch.Dispose();
+			Ocean.Stop(AudioStopOptions.Immediate);
 		}
 
 		#endregion
@@ -700,8 +710,9 @@ namespace Solrizo
 						this.DeadPlayers++;
 				}
 
-				// if all players but one (or all of them at once) are out of lives, then end the game
-				if (this.DeadPlayers >= this.PlayerNumber - 1)
+				// if all players but one (or all of them at once) are out of lives, then end the game;
+				// a lone player plays on until out of lives
+				if (this.DeadPlayers >= Math.Max(this.PlayerNumber - 1, 1))
 				{
 					EndGame(false);
 				}
@@ -1095,11 +1106,10 @@ namespace Solrizo
 			}
 			else if (PlayerNumber == 3)
 			{
-				// With three players, this is the centre of the 2x2 grid. The bottom-right
-				// viewport's centre X plus its width, and the top-right's centre Y plus its
-				// height, meet at the middle of the screen.
-				customX = viewportRects[2].Center.X + viewportRects[2].Width;	// draw it right in teh middle like the ahlf lines
-				customY = viewportRects[1].Center.Y + viewportRects[1].Height;
+				// With three players, this is the centre of the 2x2 grid, where the bottom-left
+				// viewport's right edge and the top-right's bottom edge meet.
+				customX = viewportRects[2].Right;	// draw it right in teh middle like the ahlf lines
+				customY = viewportRects[1].Bottom;
 			}
 			else
 			{

@@ -70,7 +70,8 @@ namespace Solrizo
                         break;
                     }
                 }
-                float closestDistance = 0;
+                // Stays at float.MaxValue when no opponent is active, so the monster dives.
+                float closestDistance = float.MaxValue;
                 Vector2 shipPos = new Vector2(position.X, position.Z);
                 Vector2 opponentPos = new Vector2(0, 0);
                 for (int i = 0; i < opponents.Length; i++)
@@ -97,9 +98,9 @@ namespace Solrizo
 
                 if (closestDistance < 2000)
                 {
-                    // Seconds is the whole-seconds part, so it waits until more than three whole
+                    // The whole elapsed time is compared, so it waits until more than three
                     // seconds have passed since the last hit.
-                    if (timeSinceLastAttack.Seconds > 3)
+                    if (timeSinceLastAttack.TotalSeconds > 3)
                     {
                         if (isUnder)
                         {

@@ -38,6 +38,9 @@ namespace Solrizo
             back.Selected += OnCancel;
 
             // Add entries to the menu.
+            MenuEntries.Add(playerNumberMenuEntry);
+            MenuEntries.Add(timeMenuEntry);
+            MenuEntries.Add(hunterMenuEntry);
             MenuEntries.Add(back);
         }
 

@@ -64,9 +64,9 @@ namespace Solrizo
             else
             {
                 timeAlive = timeAlive.Add(gameTime.ElapsedGameTime);
-                // Seconds is the whole-second part of the time alive, so sinking starts once a
-                // full second past myFloatTime has passed.
-                if (timeAlive.Seconds > myFloatTime)
+                // The whole time alive is compared, so sinking starts once myFloatTime seconds
+                // have passed.
+                if (timeAlive.TotalSeconds > myFloatTime)
                         pickupSink(randomLocation, myTerrain);
             }
         }

@@ -135,9 +135,13 @@ namespace Solrizo
             // Projectiles and mines are updated before the noLives check, so shots fired before
             // the last death still travel and score.
             updateMyMines(gameTime, hunters, enragedHunters, players, merchants, armadaBoss, explosion, ScreenManager, myTerrain);
-            // Only the side cannonball pool is moved and tested here.
+            // The side, front and back cannonball pools are each moved and tested here.
             updateMyCannonBalls(gameTime, hunters, enragedHunters, players, ports, merchants, armadaBoss,
                 explosion, myShip.sideCannonBalls, ScreenManager, heightMapInfo);
+            updateMyCannonBalls(gameTime, hunters, enragedHunters, players, ports, merchants, armadaBoss,
+                explosion, myShip.frontCannonBalls, ScreenManager, heightMapInfo);
+            updateMyCannonBalls(gameTime, hunters, enragedHunters, players, ports, merchants, armadaBoss,
+                explosion, myShip.backCannonBalls, ScreenManager, heightMapInfo);
  
             if (!noLives)
             {

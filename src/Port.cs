@@ -86,7 +86,8 @@ namespace Solrizo {
 			Vector2 opponent = new Vector2(0, 0);
 			for (int i = 0; i < opponents.Length; i++) {
 				opponent = new Vector2(opponents[i].myShip.position.X, opponents[i].myShip.position.Z);
-				float dist = Vector2.Distance(port, opponent);
+				// A ship of the port's own team counts as out of range, so only enemies are sought.
+				float dist = myTeam != opponents[i].myTeam ? Vector2.Distance(port, opponent) : float.MaxValue;
 				if (i > 0) {
 					if (dist < closestD) {
 						closestE = i;
@@ -97,8 +98,8 @@ namespace Solrizo {
 					closestD = dist;
 				}
 			}
-			// Only the single closest ship is tested, so a nearer teammate blocks the shot at a
-			// farther enemy. Opponents must be non-empty, since element 0 seeds the search.
+			// Only the single closest enemy ship is tested, so a nearer teammate does not block the
+			// shot. Opponents must be non-empty, since element 0 seeds the search.
 			if (closestD < 700 && myTeam != opponents[closestE].myTeam) {
 				Steering s = rote(new Vector2(opponents[closestE].myShip.position.X, opponents[closestE].myShip.position.Z));
 				// Yrotation is added to the heading before the new steering delta, so a change

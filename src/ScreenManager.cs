@@ -313,9 +313,8 @@ namespace Solrizo
 
         void StorageDevice_DeviceChanged(object sender, System.EventArgs e)
         {
-            // Uses storageDevice, so this handler expects a device to have been chosen before a
-            // device change happens.
-            if (!storageDevice.IsConnected)
+            // A change before any device was chosen leaves the pending selection alone.
+            if (storageDevice != null && !storageDevice.IsConnected)
             {
                 //if the user does not select anything or chooses to cancel the action
                 //try to obtain the storage device one more time.
@@ -396,11 +395,10 @@ namespace Solrizo
             data.myScore = tempScore;
             try
             {
-                // This writes to a different container and file name than GetSavedData and
-                // SaveGameData read and write.
-                using (StorageContainer container = storageDevice.OpenContainer("Solrizo"))
+                // The same container and file that GetSavedData and SaveGameData read and write.
+                using (StorageContainer container = storageDevice.OpenContainer("Marauder Madness - Saves"))
                 {
-                    String filename = Path.Combine(container.Path, "GameData.txt");
+                    String filename = Path.Combine(container.Path, "High Scores");
                     using (FileStream stream = new FileStream(filename, FileMode.Create))
                     {
                         XmlSerializer SaveSerializer = new XmlSerializer(typeof(HighScoreData));

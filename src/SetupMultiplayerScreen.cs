@@ -113,7 +113,7 @@ namespace Solrizo
 
         public override void UnloadContent()
         {
-
+            content.Unload();
         }
 
         public override void Update(GameTime gameTime, bool otherScreenHasFocus, bool coveredByOtherScreen)

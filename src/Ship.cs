@@ -121,10 +121,9 @@ namespace Solrizo
                     velocity.Y = 0.0f;
                     velocity.Z = 0.0f;
                     acceleration = Vector3.Zero;
-                    // Milliseconds is only the millisecond part of the TimeSpan (0 to 999), not
-                    // the total, so once whole seconds pass this test can be false for part of
-                    // each second.
-                    if (timeSinceLandCollision.Milliseconds > 500)
+                    // The whole time since the last land hit is compared, so any grounding more
+                    // than half a second after it costs health.
+                    if (timeSinceLandCollision.TotalMilliseconds > 500)
                     {
                         myHealth--;
                         screenManager.gameRumble.rumble( controllerIndex, landRumbleTime);

@@ -193,6 +193,7 @@ namespace Solrizo
         /// </summary>
         public override void UnloadContent()
         {
+            content.Unload();
         }
         #endregion
 
@@ -259,6 +260,12 @@ namespace Solrizo
                                 player3Ready = false;
                                 player4Ready = false;
                                 numberOfPlayers = 0;
+                                // The press that made this attempt is used up here, so the
+                                // per-pad handling below does not read it and clear swap at once.
+                                previousGamePadOneState = gamePadOneState;
+                                previousGamePadTwoState = gamePadTwoState;
+                                previousGamePadThreeState = gamePadThreeState;
+                                previousGamePadFourState = gamePadFourState;
                             }
                             
                         }

@@ -13,7 +13,7 @@ namespace Solrizo
 {
     /// <summary>
     /// A short congratulation screen after the tutorial. It goes back to the main menu on Start or
-    /// A, or after about 3 seconds.
+    /// A, or after 3 seconds.
     /// </summary>
     class TutorialCompletedScreen: GameScreen
     {
@@ -115,14 +115,16 @@ namespace Solrizo
             GamePadState gamePad3 = GamePad.GetState(PlayerIndex.Three);
             GamePadState gamePad4 = GamePad.GetState(PlayerIndex.Four);
 
-            // if Start or A is hit on any gamepad, move on
-            if (gamePad.IsButtonDown(Buttons.Start) || gamePad.IsButtonDown(Buttons.A) ||
+            // if Start or A is hit on any gamepad while the screen is active, move on
+            if (IsActive &&
+                (gamePad.IsButtonDown(Buttons.Start) || gamePad.IsButtonDown(Buttons.A) ||
                 gamePad2.IsButtonDown(Buttons.Start) || gamePad2.IsButtonDown(Buttons.A) ||
                 gamePad3.IsButtonDown(Buttons.Start) || gamePad3.IsButtonDown(Buttons.A) ||
-                gamePad4.IsButtonDown(Buttons.Start) || gamePad4.IsButtonDown(Buttons.A))
+                gamePad4.IsButtonDown(Buttons.Start) || gamePad4.IsButtonDown(Buttons.A)))
             {
                 // This tests held buttons, not press edges, so a button held from the previous
-                // screen leaves at once.
+                // screen leaves at once; once the screen is leaving, a held button loads nothing
+                // more.
                 LoadingScreen.Load(ScreenManager, false, false, null, new BackgroundScreen(false), new MainMenuScreen(game, this.ScreenManager.trialMode));
             }
 
@@ -132,9 +134,8 @@ namespace Solrizo
                 // decrement screen time, and if zero, quit
                 screenTime = screenTime.Subtract(gameTime.ElapsedGameTime);
 
-                // The whole-seconds part reaches -1 only after a full second below zero, so the 3
-                // second timer ends at about 4 seconds.
-                if (screenTime.Seconds < 0)
+                // The whole span is compared, so the 3 second timer ends at 3 seconds.
+                if (screenTime < TimeSpan.Zero)
                 {
                     LoadingScreen.Load(ScreenManager, false, false, null, new BackgroundScreen(false), new MainMenuScreen(game, this.ScreenManager.trialMode));
                 }

@@ -463,6 +463,16 @@ namespace Solrizo {
         /// </summary>
         public override void UnloadContent() {
             Content.Unload();
+
+            // What LoadContent made with new is released too, and the ocean noise stops however
+            // the level was left.
+            foreach (RenderTarget2D target in renderTargets)
+                target.Dispose();
+            foreach (Texture2D texture in viewportTextures)
+                texture.Dispose();
+            newDepthStencilBuffer.Dispose();
+            spriteBatch.Dispose();
+            Ocean.Stop(AudioStopOptions.Immediate);
         }
 
         #endregion

@@ -60,7 +60,7 @@ namespace Solrizo
 
             foreach (ModelMesh mesh in model.Meshes)
             {
-                BoundingSphere.CreateMerged(myBoundingSphere, mesh.BoundingSphere);
+                myBoundingSphere = BoundingSphere.CreateMerged(myBoundingSphere, mesh.BoundingSphere);
             }
             // The radius is scaled by the model scale of 10, so a mesh sphere of radius 3 becomes
             // 30 world units.
@@ -139,6 +139,7 @@ namespace Solrizo
                 // below.
                 finalSteering.velocity.X = finalSteering.velocity.X + fleePrefWeight * totalSteering.velocity.X;
                 finalSteering.velocity.Y = finalSteering.velocity.Y + fleePrefWeight * totalSteering.velocity.Y;
+                finalSteering.rotation = finalSteering.rotation + fleePrefWeight * totalSteering.rotation;
 
                 //Prepare new position for land check         
                 newPosition.X = position.X + finalSteering.velocity.X;

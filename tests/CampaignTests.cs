@@ -104,12 +104,35 @@ namespace Solrizo.Tests
             using (var g = new GameDriver(storage))
             {
                 g.Until<MainMenuScreen>();
+                // A name the font cannot draw is shown as a stock one.
+                g.Screens.data.PlayerName[0] = "Admiral Ørsted";
                 g.ChooseEntry(3);
                 HighScoreScreen table = g.Until<HighScoreScreen>();
 
                 FileUtility.HighScoreData data = GameDriver.Field<FileUtility.HighScoreData>(table, "data");
                 Assert.Equal("Ann", data.PlayerName[4]);
                 Assert.Equal(20000, data.Score[4]);
+                Assert.Equal("Pirate Pete", data.PlayerName[0]);
+            }
+        }
+
+        [Fact]
+        public void CancellingTheNameEntryAsksNoMoreAndAReturnsToTheMainMenu()
+        {
+            using (var g = new GameDriver())
+            {
+                GameplayScreen level = ContinueSavedGame(g, 20000, 1);
+
+                SinkShip(g, level.Players[0]);
+                for (int i = 0; i < 600 && !Guide.IsVisible; i++)
+                    g.Frames(1);
+                Guide.SendKey(ConsoleKey.Escape, '\u001b');
+                g.Frames(30);
+                Assert.False(Guide.IsVisible);
+
+                g.Press(PlayerIndex.One, Buttons.A);
+                g.Until<MainMenuScreen>();
+                Assert.DoesNotContain(20000, g.Screens.data.Score);
             }
         }
 

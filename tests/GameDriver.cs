@@ -81,16 +81,28 @@ namespace Solrizo.Tests
         }
 
         /// <summary>
-        /// Moves down the menu to the entry and chooses it with A held for one frame only, for
-        /// screens that leave while A is held.
+        /// Moves down the menu to the entry and chooses it with A, still held as the chosen screen
+        /// opens.
         /// </summary>
         public void ChooseEntry(int entry)
         {
             for (int i = 0; i < entry; i++)
                 Press(PlayerIndex.One, Buttons.DPadDown);
+            Press(PlayerIndex.One, Buttons.A);
+        }
+
+        /// <summary>
+        /// Holds A on pad one for some frames while a screen leaves, and checks that the screen
+        /// loaded the next ones only once: the loading screen of the first frame stays.
+        /// </summary>
+        public void HoldAAndLoadOnce()
+        {
             Hold(PlayerIndex.One, Buttons.A);
             Frames(1);
+            LoadingScreen loading = Stack.OfType<LoadingScreen>().Single();
+            Frames(5);
             Release(PlayerIndex.One);
+            Assert.Contains(loading, Stack);
         }
 
         public void Hold(PlayerIndex pad, params Buttons[] buttons)

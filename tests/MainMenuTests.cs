@@ -106,7 +106,7 @@ namespace Solrizo.Tests
                 MainMenuScreen menu = g.Until<MainMenuScreen>();
                 g.Frames(2);
 
-                // Credits is the sixth entry.
+                // Credits is the sixth entry; the A that chose it is no press on the credits.
                 g.ChooseEntry(5);
                 CreditsScreen credits = g.Until<CreditsScreen>();
                 Assert.False(GameDriver.Field<bool>(credits, "showLegal"));
@@ -116,8 +116,8 @@ namespace Solrizo.Tests
                 g.Press(PlayerIndex.One, Buttons.X);
                 Assert.False(GameDriver.Field<bool>(credits, "showLegal"));
 
-                // Well before the screen's own 45 seconds run out.
-                g.Press(PlayerIndex.One, Buttons.A);
+                // Well before the screen's own 45 seconds run out; A held on loads the menu once.
+                g.HoldAAndLoadOnce();
                 MainMenuScreen next = g.Until<MainMenuScreen>(120);
                 Assert.NotSame(menu, next);
                 Assert.DoesNotContain(g.Stack, s => s is CreditsScreen);

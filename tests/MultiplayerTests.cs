@@ -58,13 +58,16 @@ namespace Solrizo.Tests
         }
 
         /// <summary>
-        /// From the main menu, green against red on the trial level; returns the running match.
+        /// From the main menu, green against red on the trial level, which changeLevel may add
+        /// to before it is chosen; returns the running match.
         /// </summary>
-        static MultiplayerGameplayScreen StartMatch(GameDriver g)
+        static MultiplayerGameplayScreen StartMatch(GameDriver g, Action<Level> changeLevel = null)
         {
             g.Until<MainMenuScreen>();
             OpenTeamSelect(g);
-            JoinTwoAndStart(g);
+            SetupMultiplayerScreen setup = JoinTwoAndStart(g);
+            if (changeLevel != null)
+                changeLevel(GameDriver.Field<List<Level>>(setup, "levels")[0]);
             g.Press(One, Buttons.A);
             return g.Until<MultiplayerGameplayScreen>();
         }
@@ -187,6 +190,54 @@ namespace Solrizo.Tests
 
                 Assert.All(PlayersOf(match), p => Assert.True(p.noLives));
                 Assert.Equal("It's a draw!", GameDriver.Field<string>(results, "winnerText"));
+            }
+        }
+
+        [Fact]
+        public void ALevelsEnragedHuntersStartOnTheirOwnSpawns()
+        {
+            using (var g = new GameDriver())
+            {
+                Vector3 spawn = new Vector3(-3000, -200, 2500);
+                MultiplayerGameplayScreen match = StartMatch(g, level =>
+                {
+                    level.numberOfEnragingHunters = 1;
+                    level.enragingHunterSpawns = new[] { spawn };
+                });
+
+                EnrageHunter galleon = GameDriver.Field<EnrageHunter[]>(match, "enragedHunters").Single();
+                Assert.Equal(spawn.X, galleon.position.X);
+                Assert.Equal(spawn.Z, galleon.position.Z);
+            }
+        }
+
+        [Fact]
+        public void AGreenPortFiresAtRedPastANearerGreenShip()
+        {
+            using (var g = new GameDriver())
+            {
+                MultiplayerGameplayScreen match = StartMatch(g, level =>
+                {
+                    level.numberOfPorts = 1;
+                    level.portSpawns = new[] { new Vector4 { X = 1012.5f, Y = -199.56f, W = 1.5708f } };
+                });
+                Player[] players = PlayersOf(match);
+                PortBuilding port = GameDriver.Field<PortBuilding[]>(match, "portBuildings").Single();
+                port.respawn(players[0].myTeam);
+
+                // Green lies 300 off the port and red 600, both in its range of 700.
+                for (int i = 0; i < 2; i++)
+                {
+                    Ship ship = players[i].myShip;
+                    ship.position = ship.newPosition = new Vector3(port.position.X, ship.position.Y, port.position.Z - 300 * (i + 1));
+                }
+                bool fired = false;
+                for (int frame = 0; frame < 60 && !fired; frame++)
+                {
+                    g.Frames(1);
+                    fired = port.myPort.portCannonBalls.Any(b => b.isActive);
+                }
+                Assert.True(fired);
             }
         }
     }

@@ -8,7 +8,8 @@ namespace Solrizo.Tests
 {
     /// <summary>
     /// The tutorial from the main menu: a won level gives way to the next, a lost one starts again,
-    /// and broadsides and mines work on the first level.
+    /// broadsides, mines and the wandering merchant work on the first level, and the last level's
+    /// nautilus leads to the completion screen.
     /// </summary>
     public class TutorialTests
     {
@@ -90,6 +91,58 @@ namespace Solrizo.Tests
 
                 TutorialGameplayScreen second = g.EnterLevel(first);
                 Assert.Equal(Level.LoadLevelInformation("Tuts\\lvl2.txt").levelName, LevelName(second));
+            }
+        }
+
+        [Fact]
+        public void ABroadsideFromAShipHeadingStraightAlongZFiresBothBallsAbeam()
+        {
+            using (GameDriver g = new GameDriver())
+            {
+                Ship ship = StartTutorial(g).Players[0].myShip;
+                ship.velocity = new Vector3(0, 0, 0.1f);
+
+                g.Press(PlayerIndex.One, Buttons.B);
+                Projectile[] balls = ship.sideCannonBalls.Where(b => b.isActive).ToArray();
+                Assert.Equal(2, balls.Length);
+                Assert.Contains(balls, b => b.velocity.X > 9);
+                Assert.Contains(balls, b => b.velocity.X < -9);
+            }
+        }
+
+        [Fact]
+        public void TheMerchantTurnsAsItWandersWithNoShipNear()
+        {
+            using (GameDriver g = new GameDriver())
+            {
+                WanderMerchant merchant = GameDriver.Field<WanderMerchant[]>(StartTutorial(g), "wanderMerchs").Single();
+                for (int frame = 0; frame < 600 && merchant.Yrotation == 0; frame++)
+                    g.Frames(1);
+                Assert.NotEqual(0, merchant.Yrotation);
+            }
+        }
+
+        [Fact]
+        public void TheNautilusRisesAMinuteAfterItsLastHitAndAHeldAOnTheCompletionScreenLoadsTheMenuOnce()
+        {
+            using (GameDriver g = new GameDriver())
+            {
+                TutorialGameplayScreen level = StartTutorial(g);
+                for (int i = 0; i < 3; i++)
+                {
+                    g.WinLevel(level);
+                    level = g.EnterLevel(level);
+                }
+                Nautilus nautilus = GameDriver.Field<Nautilus[]>(level, "nautiluz").Single();
+                GameDriver.SetField(nautilus, "timeSinceLastAttack", TimeSpan.FromSeconds(60.5));
+                float depth = nautilus.position.Y;
+                g.Frames(1);
+                Assert.True(nautilus.position.Y > depth);
+
+                g.WinLevel(level);
+                g.Until<TutorialCompletedScreen>();
+                g.HoldAAndLoadOnce();
+                g.Until<MainMenuScreen>();
             }
         }
     }

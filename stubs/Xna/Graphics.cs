@@ -486,6 +486,10 @@ namespace Microsoft.Xna.Framework.Graphics
     /// </summary>
     public abstract class Texture
     {
+        /// <summary>Nothing is held on a device, so there is nothing to release.</summary>
+        public void Dispose()
+        {
+        }
     }
 
     /// <summary>
@@ -556,6 +560,11 @@ namespace Microsoft.Xna.Framework.Graphics
         {
             return texture;
         }
+
+        public void Dispose()
+        {
+            texture.Dispose();
+        }
     }
 
     /// <summary>
@@ -565,6 +574,10 @@ namespace Microsoft.Xna.Framework.Graphics
     {
         public DepthStencilBuffer(GraphicsDevice graphicsDevice, int width, int height, DepthFormat format,
             MultiSampleType multiSampleType, int multiSampleQuality)
+        {
+        }
+
+        public void Dispose()
         {
         }
     }
@@ -699,6 +712,10 @@ namespace Microsoft.Xna.Framework.Graphics
     public class SpriteBatch
     {
         public SpriteBatch(GraphicsDevice graphicsDevice)
+        {
+        }
+
+        public void Dispose()
         {
         }
 
