@@ -24,7 +24,7 @@ namespace Solrizo
             MenuEntry creditsMenuEntry = new MenuEntry("Credits");
             MenuEntry scoresMenuEntry = new MenuEntry("High Scores");
             MenuEntry resetScoresMenuEntry = new MenuEntry("Reset High Scores");
-            MenuEntry optionsMenuEntry = new MenuEntry("Get A New Storage Device");
+            MenuEntry storageDeviceMenuEntry = new MenuEntry("Get A New Storage Device");
             MenuEntry splashMenuEntry = new MenuEntry("Splash Screens");
             MenuEntry buyGameMenuEntry = new MenuEntry("Purchase Marauder Madness!");
             MenuEntry exitMenuEntry = new MenuEntry("Exit");
@@ -33,7 +33,7 @@ namespace Solrizo
             playTutorialMenuEntry.Selected += PlayTutorialMenuEntrySelected;
             playCampaignMenuEntry.Selected += PlayCampaignMenuEntrySelected;
             playMultiplayerMenuEntry.Selected += PlayMultiplayerMenuEntrySelected;
-            optionsMenuEntry.Selected += OptionsMenuEntrySelected;
+            storageDeviceMenuEntry.Selected += StorageDeviceMenuEntrySelected;
             scoresMenuEntry.Selected += ScoresMenuEntrySelected;
             resetScoresMenuEntry.Selected += ResetScoresMenuEntrySelected;
             creditsMenuEntry.Selected += CreditsMenuEntrySelected;
@@ -142,11 +142,11 @@ namespace Solrizo
         }
 
         /// <summary>
-        /// Event handler for when the Options menu entry is selected.
+        /// Event handler for when the Get A New Storage Device menu entry is selected.
         /// </summary>
-        private void OptionsMenuEntrySelected(object sender, PlayerIndexEventArgs e)
+        private void StorageDeviceMenuEntrySelected(object sender, PlayerIndexEventArgs e)
         {
-            ScreenManager.test = true;
+            ScreenManager.storageSelectorRequested = true;
         }
 
         /// <summary>

@@ -47,7 +47,7 @@ namespace Solrizo
 
         //lets us gets gamers so we can support multipler controllers
         PlayerIndex controllingPlayerIndex;
-        public bool test = false;
+        public bool storageSelectorRequested = false;
 
         //lets us know whether we have a proper storage device
         public bool useDevice = false;
@@ -255,11 +255,11 @@ namespace Solrizo
                 if (traceEnabled)
                     TraceScreens();
 
-                // Setting test asks for the storage selector to be shown once; it is only opened
-                // when the Guide is not already on screen.
-                if (test && !Guide.IsVisible)
+                // Setting storageSelectorRequested asks for the storage selector to be shown once;
+                // it is only opened when the Guide is not already on screen.
+                if (storageSelectorRequested && !Guide.IsVisible)
                 {
-                    test = false;
+                    storageSelectorRequested = false;
                     try
                     {
                         //this line is used to start the storage device selector
@@ -269,7 +269,7 @@ namespace Solrizo
                     {
                         // If the selector could not be opened, the request stays set so it is
                         // tried again next frame.
-                        test = true;
+                        storageSelectorRequested = true;
                     }
                 }
                 // if gameLoadRequested = true we will make one last attempt to assought a storage device
@@ -305,7 +305,7 @@ namespace Solrizo
                     }
                     catch
                     {
-                        test = true;
+                        storageSelectorRequested = true;
                     }
                 }
             }
@@ -388,8 +388,7 @@ namespace Solrizo
             int tempScore = data.myScore;
             int tempLives = data.Lives;
             int tempLevel = data.Level;
-            HighScoreData temp = CreateScores();
-            data = temp;
+            data = CreateScores();
             data.Level = tempLevel;
             data.Lives = tempLives;
             data.myScore = tempScore;
@@ -408,7 +407,7 @@ namespace Solrizo
             }
             catch
             {
-                test = true;
+                storageSelectorRequested = true;
             }
         }
 

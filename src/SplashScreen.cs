@@ -90,7 +90,7 @@ namespace Solrizo
 
                 if (finished())
                 {
-                    ScreenManager.test = true;
+                    ScreenManager.storageSelectorRequested = true;
                     LoadingScreen.Load(ScreenManager, false, false, null,
                                        new BackgroundScreen(false),
                                        new MainMenuScreen(game, ScreenManager.trialMode));
