@@ -14,7 +14,7 @@ namespace Solrizo
     {
         List<Level> levels = new List<Level>();
         bool tutorialMode;
-        MenuEntry playGameEasyMenuEntry;
+        MenuEntry playGameMenuEntry;
         MenuEntry continueGameMenuEntry;
         bool previousSave;
 
@@ -52,11 +52,11 @@ namespace Solrizo
 
             if (isTutorial)
             {
-                playGameEasyMenuEntry = new MenuEntry("Start The Tutorial");
+                playGameMenuEntry = new MenuEntry("Start The Tutorial");
             }
             else
             {
-                playGameEasyMenuEntry = new MenuEntry("Start a New Game");
+                playGameMenuEntry = new MenuEntry("Start a New Game");
                 // The continue entry is created and hooked for any campaign but only added to the
                 // menu when a save exists.
                 continueGameMenuEntry = new MenuEntry("Continue Saved Game");
@@ -66,7 +66,7 @@ namespace Solrizo
 
             // Hook up menu event handlers.
             SetMenuEntryText();
-            playGameEasyMenuEntry.Selected += PlayGameMenuEntrySelected;
+            playGameMenuEntry.Selected += PlayGameMenuEntrySelected;
             if (!isTutorial)
             {
                 continueGameMenuEntry.Selected += ContinueGameMenuEntrySelected;
@@ -74,7 +74,7 @@ namespace Solrizo
             backMenuEntry.Selected += OnCancel;
 
             // Add entries to the menu.
-            MenuEntries.Add(playGameEasyMenuEntry);
+            MenuEntries.Add(playGameMenuEntry);
             if (!isTutorial)
             {
                 if (previousSave)

@@ -104,7 +104,7 @@ namespace Solrizo
         /// Set after a start attempt fails the two-team rule; the next A press on any pad is used
         /// only to clear it and does not join or ready anyone.
         /// </summary>
-        bool swap;
+        bool startFailed;
         /// <summary>
         /// Counts joined players; CheckReadyPlayers compares the ready count against it, so every
         /// join and leave must adjust it.
@@ -246,10 +246,10 @@ namespace Solrizo
                                 NextScreen();
                             else
                             {
-                                // The whole selection resets; swap makes the next A press only
-                                // dismiss this state rather than join that player straight back
-                                // in.
-                                swap = true;
+                                // The whole selection resets; startFailed makes the next A press
+                                // only dismiss this state rather than join that player straight
+                                // back in.
+                                startFailed = true;
                                 currentMessage = "There must be at least two teams";
                                 player1Joined = false;
                                 player2Joined = false;
@@ -261,7 +261,8 @@ namespace Solrizo
                                 player4Ready = false;
                                 numberOfPlayers = 0;
                                 // The press that made this attempt is used up here, so the
-                                // per-pad handling below does not read it and clear swap at once.
+                                // per-pad handling below does not read it and clear startFailed
+                                // at once.
                                 previousGamePadOneState = gamePadOneState;
                                 previousGamePadTwoState = gamePadTwoState;
                                 previousGamePadThreeState = gamePadThreeState;
@@ -281,7 +282,7 @@ namespace Solrizo
             // does not repeat.
             if (gamePadOneState.Buttons.A == ButtonState.Pressed && previousGamePadOneState.Buttons.A != ButtonState.Pressed)
             {
-                if (swap == false)
+                if (startFailed == false)
                 {
                     // If player 1 is already playing, the A button will move them to the ready state
                     // Otherwise, join the game
@@ -311,7 +312,7 @@ namespace Solrizo
 
                 else
                 { 
-                    swap = false;
+                    startFailed = false;
                 }
             }
 
@@ -396,7 +397,7 @@ namespace Solrizo
             //Repeat of above code with different controllers, variables, and graphics.
             if (gamePadTwoState.Buttons.A == ButtonState.Pressed && previousGamePadTwoState.Buttons.A != ButtonState.Pressed)
             {
-                if (swap == false)
+                if (startFailed == false)
                 {
                     if (player2Joined == true)
                     {
@@ -418,7 +419,7 @@ namespace Solrizo
 
                 else 
                 {
-                    swap = false;
+                    startFailed = false;
                 }
             }
 
@@ -482,7 +483,7 @@ namespace Solrizo
             //REPEAT OF ABOVE CODE FOR 3RD PLAYER
             if (gamePadThreeState.Buttons.A == ButtonState.Pressed && previousGamePadThreeState.Buttons.A != ButtonState.Pressed)
             {
-                if (swap == false)
+                if (startFailed == false)
                 {
                     if (player3Joined == true)
                     {
@@ -503,7 +504,7 @@ namespace Solrizo
                 }
 
                 else
-                    swap = false;
+                    startFailed = false;
             }
 
             if (gamePadThreeState.Buttons.B == ButtonState.Pressed && previousGamePadThreeState.Buttons.B != ButtonState.Pressed)
@@ -565,7 +566,7 @@ namespace Solrizo
             //Last set of code repeated.
             if (gamePadFourState.Buttons.A == ButtonState.Pressed && previousGamePadFourState.Buttons.A != ButtonState.Pressed)
             {
-                if (swap == false)
+                if (startFailed == false)
                 {
                     if (player4Joined == true)
                     {
@@ -586,7 +587,7 @@ namespace Solrizo
                 }
 
                 else
-                    swap = false;
+                    startFailed = false;
             }
 
             if (gamePadFourState.Buttons.B == ButtonState.Pressed && previousGamePadFourState.Buttons.B != ButtonState.Pressed)
