@@ -103,7 +103,7 @@ namespace Solrizo
             effect.Parameters["Texture"].SetValue(myHealthBar);
             effect.Parameters["TeamColor"].SetValue(myColor.ToVector4());
             // The effect gets health as a fraction of 100; for example health 75 gives 0.75.
-            effect.Parameters["Percentage"].SetValue(((float)health / 100.0f));
+            effect.Parameters["Percentage"].SetValue(health / 100.0f);
 
             // Start the effect.
             effect.Begin();

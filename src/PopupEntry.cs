@@ -87,8 +87,6 @@ namespace Solrizo
             Color color = isSelected ? Color.Red : Color.Black;
 
             // Enlarge the selected PopupEntry as it fades in.
-            double time = gameTime.TotalGameTime.TotalSeconds;
-
             // Full fade draws at 1.05 times size.
             float scale = 1 + 0.05f * selectionFade;
 
