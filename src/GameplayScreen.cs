@@ -53,12 +53,12 @@ namespace Solrizo {
         /// is left or player 0 has no lives left; the players then go to the high-score entry.
         /// Otherwise the next level starts, or the same one again when the time ran out.
         /// </summary>
-        protected override void EndGame(bool keepPlaying) {
+        protected override void EndGame(bool levelWon) {
             Ocean.Stop(AudioStopOptions.Immediate);
             ScreenManager.gameRumble.killRumble();
             playerInformation.gold = Players[0].Score;
             playerInformation.lives = Players[0].Lives;
-            if (keepPlaying) {
+            if (levelWon) {
                 ScreenManager.levelsPlayed++;
                 levels.Remove(currentLevel);
             }

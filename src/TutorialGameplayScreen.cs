@@ -327,13 +327,13 @@ namespace Solrizo {
                 lifePickups[i] = new Pickup(Content, createSpawn(), waterheight, device, randomLocation.Next(20, 35), 3, true);
             }
 
-            int j = 0; ;
+            int portsInit = 0;
             portBuildings = new PortBuilding[numberOfPorts];
             for (int i = 0; i < numberOfPorts; i++) {
                 // Every port starts on the port team, and the win check counts ports that have
                 // changed to player 0's team.
                 portBuildings[i] = new PortBuilding(Content, portSpawns[i], teams[4], myTerrain, device);
-                j++;
+                portsInit++;
             }
 
             Ocean = ScreenManager.soundBank.GetCue("Ocean");
@@ -515,19 +515,19 @@ namespace Solrizo {
                 }
 
                 {
-                    bool huntersAlive = false;
+                    bool huntersDefeated = false;
                     {
                         //Hunter update
-                        int i = 0;
+                        int huntersLeft = 0;
                         foreach (Hunter h in hunters) {
                             if (!h.noLives) {
                                 h.UpdateHunter(ScreenManager, Players, myWater, gameTime, myTerrain.heightMapInfo, hunters, armadaBoss);
-                                i++;
+                                huntersLeft++;
                             }
                         }
-                        // This flag becomes true only when no hunter has lives left; despite its
-                        // name, it is one of the win requirements.
-                        if (i == 0) { huntersAlive = true; };
+                        // This flag becomes true only when no hunter has lives left; it is one
+                        // of the win requirements.
+                        if (huntersLeft == 0) { huntersDefeated = true; };
                     }
                     {
                         //Agr_Hunter update
@@ -541,72 +541,72 @@ namespace Solrizo {
                     }
                     {
                         //Update Wandering Merchants
-                        bool merchantsAlive = false;
-                        int i = 0;
+                        bool merchantsDefeated = false;
+                        int merchantsLeft = 0;
                         foreach (WanderMerchant h in wanderMerchs) {
                             if (!h.noLives) {
                                 h.UpdateWanderMerchant(Players, myWater, gameTime, myTerrain.heightMapInfo, hunters, wanderMerchs, myTerrain);
-                                i++;
+                                merchantsLeft++;
                             }
                         }
                         // This is true only when no merchant has lives left.
-                        if (i == 0) { merchantsAlive = true; };
+                        if (merchantsLeft == 0) { merchantsDefeated = true; };
                         {
-                            bool armadaBossAlive = false;
+                            bool armadaDefeated = false;
                             {
                                 //Update Armada
-                                int i2 = 0;
+                                int armadaLeft = 0;
                                 foreach (ArmadaBoss h in armadaBoss) {
                                     if (!h.noLives) {
                                         h.UpdateArmadaBoss(ScreenManager, Players, myWater, gameTime, myTerrain.heightMapInfo, ParticleSystemExplosion, myTerrain);
-                                        i2++;
+                                        armadaLeft++;
                                     }
                                 }
                                 // This is true only when no armada boss has lives left.
-                                if (i2 == 0) { armadaBossAlive = true; };
+                                if (armadaLeft == 0) { armadaDefeated = true; };
                             }
                             {
                                 //Port / level Win condition for tutorial
-                                bool levelWon = false;
+                                bool allPortsCaptured = false;
                                 {
-                                    int numPortsDestroyed = 0;
+                                    int portsCaptured = 0;
                                     foreach (PortBuilding h in portBuildings) {
                                         h.UpdatePortBuilding(ScreenManager, Players, hunters, enragedHunters, myWater, gameTime, myTerrain.heightMapInfo, ParticleSystemExplosion);
                                         // A port counts once it belongs to player 0's team. The
                                         // level is won only when all numberOfPorts ports count, so
                                         // a level with zero ports always meets this condition.
                                         if (h.myTeam == Players[0].myTeam) {
-                                            numPortsDestroyed++;
+                                            portsCaptured++;
                                         }
                                     }
-                                    if (numPortsDestroyed == numberOfPorts) {
-                                        levelWon = true;
+                                    if (portsCaptured == numberOfPorts) {
+                                        allPortsCaptured = true;
                                     }
                                 }
                                 {
-                                    bool nautilusWon = false;
+                                    bool nautilusBeaten = false;
                                     {
-                                        int i2 = 0;
+                                        int nautilusLeft = 0;
                                         foreach (Nautilus n in nautiluz) {
                                             n.UpdateNautilus(ScreenManager, Players, myWater, gameTime, myTerrain.heightMapInfo, hunters);
                                             // A nautilus sunk twice while player 0 is not sinking
                                             // meets the condition. Every other nautilus adds to
-                                            // i2, so the condition also holds when the array is
-                                            // empty.
+                                            // nautilusLeft, so the condition also holds when the
+                                            // array is empty.
                                             if (n.timesSunk == 2 && !Players[0].isSinking) {
-                                                nautilusWon = true; //Winning when player is not dead and one of the nautilus is dead
-                                            } else { i2++; }
+                                                nautilusBeaten = true; //Winning when player is not dead and one of the nautilus is dead
+                                            } else { nautilusLeft++; }
                                         }
-                                        if (i2 == 0) {
-                                            nautilusWon = true;
+                                        if (nautilusLeft == 0) {
+                                            nautilusBeaten = true;
                                         }
                                     }
-                                    bool tutorialLit = false;
+                                    bool levelWon = false;
                                     // The tutorial level is won only when every condition holds at
                                     // once: no hunters, merchants or armada left, all ports taken,
                                     // and the nautilus condition met.
-                                    if (huntersAlive && merchantsAlive && levelWon && nautilusWon && armadaBossAlive) {
-                                        tutorialLit = true;
+                                    if (huntersDefeated && merchantsDefeated && allPortsCaptured && nautilusBeaten && armadaDefeated) {
+                                        levelWon = true;
                                     }
                                     ScreenManager.gameRumble.Update(gameTime);
                                     DeadPlayers = 0;
@@ -625,7 +625,7 @@ namespace Solrizo {
                                         EndGame(false);
                                     } else if (remainingTime < TimeSpan.Zero) {
                                         EndGame(false);
-                                    } else if (tutorialLit) {
+                                    } else if (levelWon) {
                                         EndGame(true);
                                     } else {
                                         // The sky only advances while the level continues. The
@@ -650,11 +650,11 @@ namespace Solrizo {
         /// remain, or a new screen whose first level is the next one. A loss reloads the same list,
         /// so the same level starts again. Either way, player 0's score is carried over as gold.
         /// </summary>
-        protected virtual void EndGame(bool keepPlaying) {
+        protected virtual void EndGame(bool levelWon) {
             Ocean.Stop(AudioStopOptions.Immediate);
             ScreenManager.gameRumble.killRumble();
             playerInformation.gold = Players[0].Score;
-            if (levels.Count > 0 && keepPlaying) {
+            if (levels.Count > 0 && levelWon) {
                 if (levels.Count > 0) {
                     levels.Remove(currentLevel);
                     if (levels.Count == 0) {
@@ -875,7 +875,7 @@ namespace Solrizo {
             }
 
             int radarSize = 100;
-            int radarLocX = hudLocation.Right - 100 - 5;
+            int radarLocX = hudLocation.Right - radarSize - 5;
             int radarLocY = hudLocation.Top + 6;
             Rectangle radarRect = new Rectangle(radarLocX, radarLocY, radarSize, radarSize);
             spriteBatch.Draw(radarTerrain, radarRect, Color.White);
