@@ -510,11 +510,11 @@ namespace Solrizo
 				// if it is on the heightmap, only let it spawn there if the ground is well below the water
 				if (myTerrain.heightMapInfo.IsOnHeightmap(spawnLoc))
 				{
-					float verticalOffset;
-					myTerrain.heightMapInfo.GetHeight(spawnLoc, out verticalOffset);
+					float terrainHeight;
+					myTerrain.heightMapInfo.GetHeight(spawnLoc, out terrainHeight);
 					// A point is accepted only when the ground is at or below waterheight - 40.
 					// With water at -200, the ground must be at -240 or lower.
-					if (!(verticalOffset > waterheight - 40))
+					if (!(terrainHeight > waterheight - 40))
 						test = 1;
 				}
 			}
@@ -523,7 +523,7 @@ namespace Solrizo
 
 		private Vector3 portSpawn(PortBuilding[] ports, int portsInit)
 		{
-			int tester = 0;
+			int retries = 0;
 			int outer = 0;
 			Vector3 spawnLoc = new Vector3(0, 0, 0);
 
@@ -532,18 +532,18 @@ namespace Solrizo
 			// tests to see if distance is far enough away from alllll the other ports
 			while (outer == 0)
 			{
-				tester++;
+				retries++;
 				spawnLoc.X = randomLocation.Next(-5000, 5000);
 				spawnLoc.Z = randomLocation.Next(-5000, 5000);
 				spawnLoc.Y = waterheight;
 
 				if (myTerrain.heightMapInfo.IsOnHeightmap(spawnLoc))
 				{
-					float verticalOffset;
-					myTerrain.heightMapInfo.GetHeight(spawnLoc, out verticalOffset);
+					float terrainHeight;
+					myTerrain.heightMapInfo.GetHeight(spawnLoc, out terrainHeight);
 					// A port needs ground strictly between the water height and one unit above it,
 					// so only near-flat shoreline qualifies.
-					if (verticalOffset > waterheight && verticalOffset < waterheight + 1)	// specific test for ports. only spawn here if water is nearly 0 height!!! Do not allow high points or mountains
+					if (terrainHeight > waterheight && terrainHeight < waterheight + 1)	// specific test for ports. only spawn here if water is nearly 0 height!!! Do not allow high points or mountains
 					{
 						// portsInit is the number of entries in ports that are already filled. The
 						// loop only reads indices below it.
@@ -736,7 +736,7 @@ namespace Solrizo
 			}
 		}
 
-		private void EndGame(bool keepPlaying)
+		private void EndGame(bool levelWon)
 		{
 			// stop the ocean music
 			Ocean.Stop(AudioStopOptions.Immediate);
@@ -800,9 +800,6 @@ namespace Solrizo
 		/// </summary>
 		private void DrawViewport(GameTime gameTime, Player currentPlayer)
 		{
-			// view matrix is needed for billboarding the health on boats
-			Matrix viewMatrix = currentPlayer.myCamera.viewMatrix;
-
 			// tell particle system in teh correct viewport the corresponding cameras
 			
 			ParticleSystemExplosion.SetCamera(currentPlayer.myCamera.viewMatrix,
@@ -1013,10 +1010,6 @@ namespace Solrizo
 			else
 			{
 				drawingArea = viewportRects[currentPlayer.myIndex];
-				drawingArea.X = drawingArea.X;
-				drawingArea.Y = drawingArea.Y;
-				drawingArea.Width = drawingArea.Width;
-				drawingArea.Height = drawingArea.Height;
 
 				if (drawingArea.Bottom > this.device.Viewport.TitleSafeArea.Bottom)
 				{
@@ -1088,44 +1081,44 @@ namespace Solrizo
 
 			// size of the radar texture
 			int radarRange = 200;
-			int customX;
-			int customY;
+			int radarCenterX;
+			int radarCenterY;
 
 			// for split screen, different locations
 			if (PlayerNumber == 1)
 			{
-				customX = drawingArea.Left + 100;
-				customY = drawingArea.Top + 100;
+				radarCenterX = drawingArea.Left + 100;
+				radarCenterY = drawingArea.Top + 100;
 			}
 			else if (PlayerNumber == 2)
 			{
 				// With two players, the radar sits at the right edge on the horizontal divider,
 				// spanning both views.
-				customX = drawingArea.Right - 110;
-				customY = drawingArea.Center.Y;
+				radarCenterX = drawingArea.Right - 110;
+				radarCenterY = drawingArea.Center.Y;
 			}
 			else if (PlayerNumber == 3)
 			{
 				// With three players, this is the centre of the 2x2 grid, where the bottom-left
 				// viewport's right edge and the top-right's bottom edge meet.
-				customX = viewportRects[2].Right;	// draw it right in teh middle like the ahlf lines
-				customY = viewportRects[1].Bottom;
+				radarCenterX = viewportRects[2].Right;	// draw it right in teh middle like the ahlf lines
+				radarCenterY = viewportRects[1].Bottom;
 			}
 			else
 			{
 				// With four players, the radar sits where both dividers cross.
-				customX = drawingArea.Center.X;
-				customY = drawingArea.Center.Y;
+				radarCenterX = drawingArea.Center.X;
+				radarCenterY = drawingArea.Center.Y;
 			}
 			
 			//draw the range circle with the background map for it
-			Rectangle drawingCircle = new Rectangle(customX - 100,
-				customY - 100, radarRange, radarRange);
+			Rectangle drawingCircle = new Rectangle(radarCenterX - 100,
+				radarCenterY - 100, radarRange, radarRange);
 
 			// draw the back UI for the radar
 			Rectangle drawingAreaBackground = new Rectangle(
-				customX - 100 - 4,
-				customY - 100 - 4,
+				radarCenterX - 100 - 4,
+				radarCenterY - 100 - 4,
 				radarRange + 8,
 				radarRange + 8
 				);
@@ -1152,8 +1145,8 @@ namespace Solrizo
 					RadarLoc.Y = (int)((RadarLoc.Y / this.myTerrain.heightMapInfo.HeightmapHeight) * radarRange) + radarRange / 2;
 					
 					// The dot is 5 by 5, offset by -2 so it is centred on the ship's position.
-					destinationPlayer = new Rectangle((int)((RadarLoc.X) + (customX) - 100) -2,
-						(int)((RadarLoc.Y) + customY - 100) -2, 5, 5);
+					destinationPlayer = new Rectangle((int)((RadarLoc.X) + (radarCenterX) - 100) -2,
+						(int)((RadarLoc.Y) + radarCenterY - 100) -2, 5, 5);
 					
 					// draw player ships as a small colored dot
 					this.spriteBatch.Draw(playerDot, destinationPlayer, current.myTeam.color);
@@ -1171,17 +1164,17 @@ namespace Solrizo
 			Rectangle drawingArea = this.device.Viewport.TitleSafeArea;
 			
 			// draw in the split screen lines to keep it together
-			Rectangle dividerScreenHor = new Rectangle(drawingArea.Center.X -1,
+			Rectangle verticalDivider = new Rectangle(drawingArea.Center.X -1,
 				0, 3, device.Viewport.Height);
-			Rectangle dividerScreenVer = new Rectangle(0, drawingArea.Center.Y - 1,
+			Rectangle horizontalDivider = new Rectangle(0, drawingArea.Center.Y - 1,
 				device.Viewport.Width, 3);
 
 			// The horizontal divider line is always drawn, even for a single player. The vertical
 			// line only appears when there are three or more players.
-			this.spriteBatch.Draw(playerDot, dividerScreenVer, Color.Black);
+			this.spriteBatch.Draw(playerDot, horizontalDivider, Color.Black);
 			if (PlayerNumber > 2)
 			{
-				this.spriteBatch.Draw(playerDot, dividerScreenHor, Color.Black);
+				this.spriteBatch.Draw(playerDot, verticalDivider, Color.Black);
 			}
 		}
 
