@@ -9,7 +9,7 @@ using Xunit;
 namespace Solrizo.Tests
 {
     /// <summary>
-    /// The multiplayer job: team select, the level picker, the match and its results.
+    /// Multiplayer: team select, the level picker, the match and its results.
     /// </summary>
     public class MultiplayerTests
     {

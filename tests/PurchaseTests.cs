@@ -9,7 +9,7 @@ using Xunit;
 namespace Solrizo.Tests
 {
     /// <summary>
-    /// The purchase job: the main menu's purchase entry, the purchase screen, and what the trial
+    /// Purchase: the main menu's purchase entry, the purchase screen, and what the trial
     /// state does to the menus after it.
     /// </summary>
     public class PurchaseTests
