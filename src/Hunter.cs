@@ -12,7 +12,7 @@ namespace Solrizo
     class Hunter : Enemy
     {
         public bool isSinking = false;
-        float maxSpeed = 1; // Part2
+        float maxSpeed = 1;
         Vector3 mySpawn = new Vector3();
         int enemyMaxCannonBalls = 10;
         public int health = 100;
@@ -140,7 +140,7 @@ namespace Solrizo
         /// Returns a step of length maxSpeed toward Target on the X/Z plane. The step is zero when
         /// already on the target.
         /// </summary>
-        Steering Seek(Vector3 Target, Player opponent) // Part2
+        Steering Seek(Vector3 Target, Player opponent)
         {
             Steering SeekRotation = new Steering();
 
@@ -153,7 +153,7 @@ namespace Solrizo
             {
                 // Set the desired velocity to go all out towards the target
                 SeekRotation.velocity.Normalize();
-                SeekRotation.velocity *= (float)maxSpeed;
+                SeekRotation.velocity *= maxSpeed;
                 // The turn is worked out toward the opponent's ship, not toward Target.
                 Steering rotate = rote(new Vector2(opponent.myShip.position.X, opponent.myShip.position.Z));
                 SeekRotation.rotation = rotate.rotation;
@@ -209,7 +209,6 @@ namespace Solrizo
             } // End if distance
             else
             {
-                // Part 2
                 Vector3 target = new Vector3(opponent.myShip.position.X, opponent.myShip.position.Y, opponent.myShip.position.Z);
                 SeekRotation = Seek(target, opponent);
                 Steering Collisionavoidance = new Steering();
@@ -256,8 +255,7 @@ namespace Solrizo
                     }
                 }
                 orientation.Y += Yrotation;
-                Yrotation += (float)currentrote.rotation + rotation.rotation;
-                // End Part 2
+                Yrotation += currentrote.rotation + rotation.rotation;
             }
 
 
@@ -278,7 +276,6 @@ namespace Solrizo
 
         } // End of Attack()
 
-        // Part 2
         private Steering AvoidCollision(Vector3 Position, Hunter[] hunters, ArmadaBoss[] armadaBosses)
         {
             // Sums pushes away from every hunter within 400 units and every boss within 1200
@@ -316,22 +313,22 @@ namespace Solrizo
                 }
             }
 
-            // AvoidVelocity between enemy and asteroids
-            float asteroidRadius = 1200.0f;
+            // AvoidVelocity between enemy and bosses
+            float bossRadius = 1200.0f;
             // Bosses get a larger clearance radius than fellow hunters.
-            foreach (ArmadaBoss asteroid in armadaBosses) //I know I am using the same variables but they are each in their own set of brackets so I don't think they will affect each other.
+            foreach (ArmadaBoss boss in armadaBosses) //I know I am using the same variables but they are each in their own set of brackets so I don't think they will affect each other.
             {
-                distance = Vector3.Distance(position, asteroid.position);
-                if (distance < asteroidRadius)
+                distance = Vector3.Distance(position, boss.position);
+                if (distance < bossRadius)
                 {
                     strength = lambda * distance * distance;
-                    AvoidVelocity.X = position.X - asteroid.position.X;
-                    AvoidVelocity.Y = position.Z - asteroid.position.Z;
+                    AvoidVelocity.X = position.X - boss.position.X;
+                    AvoidVelocity.Y = position.Z - boss.position.Z;
                     AvoidVelocity *= strength;
                     AvoidVelocity.Normalize();
                     AvoidVelocity *= maxSpeed;
 
-                    Steering otherRotation = rote(new Vector2(asteroid.position.X, asteroid.position.Z));
+                    Steering otherRotation = rote(new Vector2(boss.position.X, boss.position.Z));
 
                     SeekRotation.velocity += AvoidVelocity;
                     SeekRotation.rotation += otherRotation.rotation;
@@ -340,7 +337,6 @@ namespace Solrizo
             return SeekRotation;
         }
 
-        //Lab Part3 FireCannonBall
         public void FireCannonBall(Player opponent)
         {
             // Takes the first inactive ball. When all ten are in flight the shot is dropped.
@@ -411,7 +407,6 @@ namespace Solrizo
             } // End foreach
         }
 
-        // Part 2
         private Steering rote(Vector2 target)
         {
             Steering SeekRotation = new Steering();
