@@ -221,8 +221,8 @@ namespace Solrizo
             {
                 //Normalize it and then increment it based on the direction by max speed.
                 steering.velocity.Normalize();
-                steering.velocity *= (float)maxSpeed;
-                Steering Looker = rote(new Microsoft.Xna.Framework.Vector2(opponent.myShip.position.X, opponent.myShip.position.Z));
+                steering.velocity *= maxSpeed;
+                Steering Looker = rote(new Vector2(opponent.myShip.position.X, opponent.myShip.position.Z));
                 steering.rotation = Looker.rotation;
 
             }
@@ -265,17 +265,17 @@ namespace Solrizo
             {
                 Vector3 target = new Vector3(opponent.myShip.position.X, opponent.myShip.position.Y, opponent.myShip.position.Z);
                 seek = Seek(target, opponent);
-                Steering avoidMines2 = AvoidMines(allPlayers);
+                Steering mineAvoidance = AvoidMines(allPlayers);
 
                 minesteer.velocity += seekWeighting * seek.velocity;
                 minesteer.rotation += seekWeighting * seek.rotation;
-                minesteer.velocity += avoidWeighting * avoidMines2.velocity;
-                minesteer.rotation += avoidWeighting * avoidMines2.rotation;
+                minesteer.velocity += avoidWeighting * mineAvoidance.velocity;
+                minesteer.rotation += avoidWeighting * mineAvoidance.rotation;
 
                 // The weighted sum is rescaled to maxSpeed, so the weights only change direction,
                 // not speed.
                 minesteer.velocity.Normalize();
-                minesteer.velocity *= (float)maxSpeed;
+                minesteer.velocity *= maxSpeed;
 
                 //Prepare new position for land check         
                 newPosition.X = position.X + minesteer.velocity.X;
@@ -293,8 +293,7 @@ namespace Solrizo
                     {
                         if (minesteer.velocity.Length() > 0)
                         {
-                            Steering Jank2 = rote(new Microsoft.Xna.Framework.Vector2(opponent.myShip.position.X, opponent.myShip.position.Z));
-                            collisionSteer = Jank2;
+                            collisionSteer = rote(new Vector2(opponent.myShip.position.X, opponent.myShip.position.Z));
                         }
                     }
                     else
@@ -303,8 +302,7 @@ namespace Solrizo
                         minesteer.velocity.X = 0;
                         minesteer.velocity.Y = 0;
 
-                        Steering Jank2 = rote(new Microsoft.Xna.Framework.Vector2(opponent.myShip.position.X, opponent.myShip.position.Z));
-                        collisionSteer = Jank2;
+                        collisionSteer = rote(new Vector2(opponent.myShip.position.X, opponent.myShip.position.Z));
                     }
                 }
 
@@ -312,7 +310,7 @@ namespace Solrizo
                 // are added.
                 this.orientation.Y = this.orientation.Y + this.Yrotation;
 
-                Yrotation += (float)collisionSteer.rotation + (float)minesteer.rotation;
+                Yrotation += collisionSteer.rotation + minesteer.rotation;
             }
             position.X = position.X + minesteer.velocity.X;
             position.Y = position.Y + velocity.Y;
@@ -359,9 +357,9 @@ namespace Solrizo
                             newVelocity *= adjustedVelo;
                             newVelocity.Normalize();
                             newVelocity *= maxSpeed;
-                            Steering Jank = rote(new Microsoft.Xna.Framework.Vector2(mine.position.X, mine.position.Z));
+                            Steering mineRotation = rote(new Vector2(mine.position.X, mine.position.Z));
                             steering.velocity += newVelocity;
-                            steering.rotation += Jank.rotation;
+                            steering.rotation += mineRotation.rotation;
                         }
                     }
                 }
@@ -390,7 +388,7 @@ namespace Solrizo
                     Vector2 v = new Vector2(((opponent.myShip.position.X) - position.X), (opponent.myShip.position.Z - position.Z));
                     v.Normalize();
 
-                    cannonball.orientation.Y = (float)Math.Atan2((double)v.Y, (double)v.X);
+                    cannonball.orientation.Y = (float)Math.Atan2(v.Y, v.X);
             
 
                     cannonball.velocity.X = v.X * 10;
@@ -425,7 +423,7 @@ namespace Solrizo
                     Vector2 v = new Vector2((OpponentsPos.X) - position.X, (OpponentsPos.Y - position.Z));
                     v.Normalize();
 
-                    cannonball.orientation.Y = (float)Math.Atan2((double)v.Y, (double)v.X);
+                    cannonball.orientation.Y = (float)Math.Atan2(v.Y, v.X);
 
                     cannonball.velocity.X = v.X * 10;
                     cannonball.velocity.Y = -0.2f;
@@ -506,7 +504,7 @@ namespace Solrizo
                     Vector2 v = new Vector2(((opponent.myShip.position.X) - position.X), (opponent.myShip.position.Z - position.Z));
                     v.Normalize();
 
-                    mine.orientation.Y = (float)Math.Atan2((double)v.Y, (double)v.X);
+                    mine.orientation.Y = (float)Math.Atan2(v.Y, v.X);
                     mine.velocity.X = v.X * 10;
                     mine.velocity.Y = -0.2f;
                     mine.velocity.Z = v.Y * 10;
@@ -555,7 +553,7 @@ namespace Solrizo
                                 //Do take damage and play collision noise
                                 screenManager.soundBank.PlayCue("CannonExplosion");
                                 // Each hit deals 50 damage and deactivates the mine.
-                                screenManager.gameRumble.rumble(player.myControllerIndex, TimeSpan.FromMilliseconds(750));
+                                screenManager.gameRumble.rumble(player.myControllerIndex, hunterRumbleTime);
                                 mine.isActive = false;
                                 player.myShip.myHealth -= 50;
                                 //Adds explosion particles at the player's position.

@@ -103,9 +103,9 @@ namespace Solrizo
 
             else
             {
-                // SeenPlayer stays true only when no player is close enough to flee from. The
-                // first player in range sets it to false.
-                bool SeenPlayer = true;
+                // noPlayerInRange stays true only when no player is close enough to flee from.
+                // The first player in range sets it to false.
+                bool noPlayerInRange = true;
                 Steering totalSteering = new Steering();
                 Steering fleePreferance = new Steering();
                 Steering finalSteering = new Steering();
@@ -120,16 +120,16 @@ namespace Solrizo
                         Steering flee = Flee(opp.myShip.position);
                         totalSteering.orientation += flee.orientation;
                         totalSteering.velocity += flee.velocity;
-                        SeenPlayer = false;
+                        noPlayerInRange = false;
                     }
                 }
-                if (SeenPlayer == true)
+                if (noPlayerInRange == true)
                 {
                     // Wander replaces the summed steering only when nothing triggered fleeing.
                     totalSteering = Wander();
                 }
 
-                if (!SeenPlayer)
+                if (!noPlayerInRange)
                     fleePrefWeight = 0.9f;
                 else
                     fleePrefWeight = 0.7f;
@@ -194,23 +194,23 @@ namespace Solrizo
                     this.orientation.Y = this.orientation.Y + this.Yrotation;
 
                     Yrotation = Yrotation + finalSteering.rotation;
-                    if (!SeenPlayer)
+                    if (!noPlayerInRange)
                     {
                         // While fleeing, the heading snaps to the flee velocity. Atan2(X, Z)
                         // matches the Sin for X and Cos for Z convention in Wander.
                         // wanderOrientation follows, so wandering resumes from this heading.
-                        orientation.Y = (float)Math.Atan2((double)finalSteering.velocity.X, (double)finalSteering.velocity.Y);
+                        orientation.Y = (float)Math.Atan2(finalSteering.velocity.X, finalSteering.velocity.Y);
                         wanderOrientation = orientation.Y;
                     }
                 }
                 else//Change orientation to land normal
                 {
 
-                    float mtreeHeight = 0;
+                    float landHeight = 0;
 
 
 
-                    land.heightMapInfo.GetHeight(position, out mtreeHeight);
+                    land.heightMapInfo.GetHeight(position, out landHeight);
 
                     //Orientation specifics for if on the edge of the map, i.e if X or Z position is greater than  map offset to limit maxX and minX 
                     if (Math.Abs(position.X) > 4900 || Math.Abs(position.Z) > 4900)
@@ -220,27 +220,27 @@ namespace Solrizo
                     }
                     else
                     {
-                        Vector3 TreeLandNorm = new Vector3();
-                        land.heightMapInfo.GetNormal(position, out TreeLandNorm);
+                        Vector3 landNormal = new Vector3();
+                        land.heightMapInfo.GetNormal(position, out landNormal);
                         // The normal's horizontal part points toward lower ground, so the heading
                         // turns away from the slope. Atan2 of the absolute values gives an angle
                         // in [0, π/2].
-                        float rotationAngle = (float)Math.Atan2(Math.Abs(TreeLandNorm.X), Math.Abs(TreeLandNorm.Z));
+                        float rotationAngle = (float)Math.Atan2(Math.Abs(landNormal.X), Math.Abs(landNormal.Z));
 
 
 
                         // These branches restore the signs so the result equals Atan2(N.X, N.Z).
                         // Example: N = (0.5, y, -0.5) gives π - π/4 = 3π/4.
-                        if (TreeLandNorm.X >= 0 && TreeLandNorm.Z >= 0)
+                        if (landNormal.X >= 0 && landNormal.Z >= 0)
                         {
                             // A new vector also resets any X and Z tilt to zero.
                             orientation = new Vector3(0, rotationAngle, 0);
                         }
-                        else if (TreeLandNorm.X >= 0 && TreeLandNorm.Z < 0) //quadrant 2
+                        else if (landNormal.X >= 0 && landNormal.Z < 0) //quadrant 2
                         {
                             orientation = new Vector3(0, (float)Math.PI - rotationAngle, 0);
                         }
-                        else if (TreeLandNorm.X < 0 && TreeLandNorm.Z < 0) //quadrant 3
+                        else if (landNormal.X < 0 && landNormal.Z < 0) //quadrant 3
                         {
                             orientation = new Vector3(0, -(float)Math.PI + rotationAngle, 0);
                         }
@@ -455,8 +455,8 @@ namespace Solrizo
             {
                 //Normalize it and then increment it based on the direction by max speed.
                 steering.velocity.Normalize();
-                steering.velocity *= (float)maxSpeed;
-                Steering Looker = rote(new Microsoft.Xna.Framework.Vector2(Target.X, Target.Z));
+                steering.velocity *= maxSpeed;
+                Steering Looker = rote(new Vector2(Target.X, Target.Z));
                 steering.rotation = Looker.rotation;
             }
             //Return our calculated velocity
@@ -477,12 +477,12 @@ namespace Solrizo
             steering.velocity.Y = this.position.Z - Target.Z;
             //We want to go the opposite ways so normalize, and set it to our max speed
             steering.velocity.Normalize();
-            steering.velocity *= (float)maxSpeed;
+            steering.velocity *= maxSpeed;
             //Once we've calucalted the new velocity change the orientation to face it. 
             if (steering.velocity.Length() > 0)
             {
                 steering.orientation = Math.Atan2(
-                (double)steering.velocity.X, (double)steering.velocity.Y);
+                steering.velocity.X, steering.velocity.Y);
             }
 
             //Send back our calculated steering.
@@ -501,20 +501,20 @@ namespace Solrizo
             float distance = 0;
             float adjustedVelo = 0;
             float adjustedPoint = 0.005f;
-            foreach (Hunter temp in hunters)
+            foreach (Hunter hunter in hunters)
             {
-                distance = Vector3.Distance(this.position, temp.position);
+                distance = Vector3.Distance(this.position, hunter.position);
                 if (distance < 400)
                 {
                     adjustedVelo = adjustedPoint * distance * distance;
-                    newVelocity.X = (this.position.X - temp.position.X);
-                    newVelocity.Y = (this.position.Z - temp.position.Z);
+                    newVelocity.X = (this.position.X - hunter.position.X);
+                    newVelocity.Y = (this.position.Z - hunter.position.Z);
                     newVelocity *= adjustedVelo;
                     newVelocity.Normalize();
                     newVelocity *= maxSpeed;
-                    Steering Jank = rote(new Microsoft.Xna.Framework.Vector2(temp.position.X, temp.position.Z));
+                    Steering hunterRotation = rote(new Vector2(hunter.position.X, hunter.position.Z));
                     steering.velocity += newVelocity;
-                    steering.rotation += Jank.rotation;
+                    steering.rotation += hunterRotation.rotation;
                 }
             }
 
