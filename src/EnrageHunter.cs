@@ -378,7 +378,7 @@ namespace Solrizo
                 }
                
                 orientation.Y += Yrotation;
-                Yrotation += (float)rotationSteering.rotation + (float)LS.rotation;
+                Yrotation += rotationSteering.rotation + LS.rotation;
             }
             position.X += LS.velocity.X;
             position.Y += velocity.Y;
@@ -642,7 +642,7 @@ namespace Solrizo
                 targetRadSpeed += 6.28f;
             }
 
-            rotationAbs = (float)Math.Abs(targetRadSpeed);
+            rotationAbs = Math.Abs(targetRadSpeed);
 
             if (rotationAbs < minRotaionSpeed)
             {

@@ -145,7 +145,7 @@ namespace Solrizo
                 // Set the desired velocity to go all out towards the target
                 SeekRotation.velocity.Normalize();
                 // The charge step is 20 per update, ten times the hunters' speed.
-                SeekRotation.velocity *= (float)maxSpeed;
+                SeekRotation.velocity *= maxSpeed;
             }
             else
             {
@@ -187,9 +187,9 @@ namespace Solrizo
                 {
                     if (distanceFromSpawn < 2100)
                     {
-                        attackPath.velocity.X -= (float)(maxSpeed / 10);
+                        attackPath.velocity.X -= maxSpeed / 10;
                     }
-                    attackPath.velocity.Y -= (float)(maxSpeed / 10);
+                    attackPath.velocity.Y -= maxSpeed / 10;
                     velocity.Y = -0.15f;
                 }
 

@@ -78,7 +78,7 @@ namespace Solrizo
             Vector3 norm = Vector3.Normalize(velocity);
             //Based off that forward orientation, calculate the angle it's moving in.
 
-            float turn = (float)Math.Atan2((double)norm.X, (double)norm.Z);
+            float turn = (float)Math.Atan2(norm.X, norm.Z);
             
             //There's a natural drag as the ship turns relative to the force used to move the ship,
             //So Calculate it and position the ship according to the drag.
