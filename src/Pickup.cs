@@ -24,7 +24,7 @@ namespace Solrizo
         public int myFloatTime;
         public int myType;
 
-        public Pickup(ContentManager content, Vector3 mySpawnLoc, int waterheight, GraphicsDevice device, int floatTime, int myType, bool mode)
+        public Pickup(ContentManager content, Vector3 mySpawnLoc, int waterheight, GraphicsDevice device, int floatTime, int myType, bool singlePlayer)
         {
                 model = content.Load<Model>(@"Models\Barrel");
                 scale = 20f;
@@ -47,7 +47,7 @@ namespace Solrizo
 
                 myWaterHeight = waterheight;
                 this.myType = myType;
-                singlePlayer = mode;
+                this.singlePlayer = singlePlayer;
                 myQuad = new Quad(content, device, myType);
         }
 

@@ -723,17 +723,17 @@ namespace Solrizo
         /// </summary>
         private void dropMine(ScreenManager screenManager)
         {
-            foreach (Mine myMines in myShip.myMines)
+            foreach (Mine mine in myShip.myMines)
             {
                 // Single & evaluates both sides; with bools the result is the same as &&.
-                if (!myMines.isActive & Mines > 0)
+                if (!mine.isActive & Mines > 0)
                 {
-                    myMines.isActive = true;
+                    mine.isActive = true;
                     Mines--;
-                    myMines.position.X = myShip.position.X;
-                    myMines.position.Y = myShip.position.Y;
-                    myMines.position.Z = myShip.position.Z;
-                    myMines.timeAlive = TimeSpan.Zero;
+                    mine.position.X = myShip.position.X;
+                    mine.position.Y = myShip.position.Y;
+                    mine.position.Z = myShip.position.Z;
+                    mine.timeAlive = TimeSpan.Zero;
                     break;
                 }
             }
@@ -745,18 +745,18 @@ namespace Solrizo
         private void updateMyMines(GameTime gameTime, Hunter[] hunters, EnrageHunter[] enragedHunters, Player[] players,
             WanderMerchant[] wanderers, ArmadaBoss[] armadaBoss, ParticleSystem Explosion, ScreenManager screenManager, Terrain myTerrain)
         {
-            foreach (Mine myMines in myShip.myMines)
+            foreach (Mine mine in myShip.myMines)
             {
-                if (myMines.isActive)
+                if (mine.isActive)
                 {
-                    myMines.boundingSphere.Center = myMines.position;
+                    mine.boundingSphere.Center = mine.position;
 
                     foreach (Hunter hunter in hunters)
                     {
-                        if (hunter.isActive && !hunter.isSinking && hunter.myBoundingSphere.Intersects(myMines.boundingSphere))
+                        if (hunter.isActive && !hunter.isSinking && hunter.myBoundingSphere.Intersects(mine.boundingSphere))
                         {
                             screenManager.soundBank.PlayCue("CannonExplosion");
-                            myMines.isActive = false;
+                            mine.isActive = false;
                             hunter.health -= 50;
                             Explosion.AddParticle(hunter.position, Vector3.Zero);
                             if (hunter.health <= 0)
@@ -769,10 +769,10 @@ namespace Solrizo
 
                     foreach (EnrageHunter enragedHunter in enragedHunters)
                     {
-                        if (enragedHunter.isActive && !enragedHunter.isSinking && enragedHunter.myBoundingSphere.Intersects(myMines.boundingSphere))
+                        if (enragedHunter.isActive && !enragedHunter.isSinking && enragedHunter.myBoundingSphere.Intersects(mine.boundingSphere))
                         {
                             screenManager.soundBank.PlayCue("CannonExplosion");
-                            myMines.isActive = false;
+                            mine.isActive = false;
                             enragedHunter.health -= 50;
                             Explosion.AddParticle(enragedHunter.position, Vector3.Zero);
                             if (enragedHunter.health <= 0)
@@ -788,11 +788,11 @@ namespace Solrizo
                         // The position test also keeps a mine from hitting a ship at exactly this
                         // ship's spot, on top of the index and team checks.
                         if (player.myShip.position != myShip.position && player.myShip.isActive && player.myIndex != myIndex && !player.isSinking &&
-                            player.myTeam != myTeam && player.myBoundingSphere.Intersects(myMines.boundingSphere))
+                            player.myTeam != myTeam && player.myBoundingSphere.Intersects(mine.boundingSphere))
                         {
                             screenManager.soundBank.PlayCue("CannonExplosion");
                             screenManager.gameRumble.rumble(player.myControllerIndex, TimeSpan.FromMilliseconds(750));
-                            myMines.isActive = false;
+                            mine.isActive = false;
                             player.myShip.myHealth -= 50;
                             Explosion.AddParticle(player.myShip.position, Vector3.Zero);
                             if (player.myShip.myHealth <= 0)
@@ -805,10 +805,10 @@ namespace Solrizo
 
                     foreach (WanderMerchant wanderer in wanderers)
                     {
-                        if (wanderer.isActive && !wanderer.isSinking && wanderer.myBoundingSphere.Intersects(myMines.boundingSphere))
+                        if (wanderer.isActive && !wanderer.isSinking && wanderer.myBoundingSphere.Intersects(mine.boundingSphere))
                         {
                             screenManager.soundBank.PlayCue("CannonExplosion");
-                            myMines.isActive = false;
+                            mine.isActive = false;
                             wanderer.health -= 50;
                             Explosion.AddParticle(wanderer.position, Vector3.Zero);
                             if (wanderer.health <= 0)
@@ -821,10 +821,10 @@ namespace Solrizo
 
                     foreach (ArmadaBoss armada in armadaBoss)
                     {
-                        if (armada.isActive && !armada.isSinking && armada.myBoundingSphere.Intersects(myMines.boundingSphere))
+                        if (armada.isActive && !armada.isSinking && armada.myBoundingSphere.Intersects(mine.boundingSphere))
                         {
                             screenManager.soundBank.PlayCue("CannonExplosion");
-                            myMines.isActive = false;
+                            mine.isActive = false;
                             armada.health -= 50;
                             Explosion.AddParticle(armada.position, Vector3.Zero);
 
@@ -835,19 +835,19 @@ namespace Solrizo
                         }
                     }
 
-                    if (myMines.isSinking)
+                    if (mine.isSinking)
                     {
-                        myMines.mineSink(myTerrain);
+                        mine.mineSink(myTerrain);
                     }
 					else
 					{
-						myMines.timeAlive = myMines.timeAlive.Add(gameTime.ElapsedGameTime);
+						mine.timeAlive = mine.timeAlive.Add(gameTime.ElapsedGameTime);
 
 						// Seconds is the seconds component of the TimeSpan (0..59), not the total,
 						// so float times of 60 s or more never trigger sinking.
-						if (myMines.timeAlive.Seconds > myMines.myFloatTime)
+						if (mine.timeAlive.Seconds > mine.myFloatTime)
 						{
-							myMines.mineSink(myTerrain);
+							mine.mineSink(myTerrain);
 						}
 					}
 				}
