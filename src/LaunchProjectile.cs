@@ -16,7 +16,7 @@ namespace Solrizo
     class LaunchProjectile
     {
         /// <summary>
-        /// These flags are only cleared in the constructor and not read by the methods shown here.
+        /// These flags are only cleared in the constructor and not read in this class.
         /// </summary>
         public bool forwardShot;
         public bool backwardShot;

@@ -29,13 +29,13 @@ namespace Solrizo {
 			// spawn Y.
 			land.heightMapInfo.GetHeight(mySpawnLoc, out heightFromTerrain);
 			position.Y += 45;
-			Vector3 normalV = default(Vector3);
+			Vector3 normalV;
 			land.heightMapInfo.GetNormal(mySpawnLoc, out normalV);
 			// The heading is set from the terrain normal's quadrant. The absolute values give an
 			// angle in 0..Pi/2, and the sign branches move it into the right quadrant.
 			float offAngle = (float)Math.Atan2(Math.Abs(normalV.X), Math.Abs(normalV.Z));
 			if (normalV.X >= 0 && normalV.Z >= 0) {
-				orientation = new Vector3(0, (float)offAngle, 0);
+				orientation = new Vector3(0, offAngle, 0);
 			}
 			else if (normalV.X >= 0 && normalV.Z < 0) {
 				orientation = new Vector3(0, (float)(Math.PI - offAngle), 0);
@@ -44,7 +44,7 @@ namespace Solrizo {
 				orientation = new Vector3(0, (float)(-Math.PI + offAngle), 0);
 			}
 			else {
-				orientation = new Vector3(0, (float)(-offAngle), 0);
+				orientation = new Vector3(0, -offAngle, 0);
 			}
 
 			isActive = true;
