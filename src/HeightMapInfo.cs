@@ -75,10 +75,10 @@ namespace Solrizo
         /// \return True if the point is located on the heightmap, false if off of heightmap
         public bool IsOnHeightmap(Vector3 position)
         {
-            Vector3 result = position - heightmapPosition;
+            Vector3 positionOnHeightmap = position - heightmapPosition;
             // Strict bounds exclude the edges, which keeps left+1 and top+1 inside the arrays in
             // the Get methods.
-            return ((result.X > 0 && result.X < heightmapWidth) && (result.Z > 0 && result.Z < heightmapHeight));
+            return ((positionOnHeightmap.X > 0 && positionOnHeightmap.X < heightmapWidth) && (positionOnHeightmap.Z > 0 && positionOnHeightmap.Z < heightmapHeight));
         }
 
         /// \brief returns the height and normal of a certain location on the heightmap 
@@ -87,15 +87,15 @@ namespace Solrizo
         /// \param normal the actual normal
         public void GetHeightAndNormal(Vector3 position, out float height, out Vector3 normal)
         {
-            Vector3 result = position - heightmapPosition;
+            Vector3 positionOnHeightmap = position - heightmapPosition;
             // Uses truncated terrainScale to pick the cell while the fraction uses the float, so
             // the two agree only for a whole-number scale of at least 1.
-            int left = (int)result.X / (int)terrainScale;
-            int top = (int)result.Z / (int)terrainScale;
+            int left = (int)positionOnHeightmap.X / (int)terrainScale;
+            int top = (int)positionOnHeightmap.Z / (int)terrainScale;
             // Fraction across the cell. With scale 30 and an offset of 45, left is 1 and
             // xNormalized is 0.5.
-            float xNormalized = (result.X % terrainScale) / terrainScale;
-            float zNormalized = (result.Z % terrainScale) / terrainScale;
+            float xNormalized = (positionOnHeightmap.X % terrainScale) / terrainScale;
+            float zNormalized = (positionOnHeightmap.Z % terrainScale) / terrainScale;
             // Bilinear blend: along X on the top and bottom rows, then along Z between them.
             float topHeight = MathHelper.Lerp(heights[left, top], heights[left + 1, top], xNormalized);
             float bottomHeight = MathHelper.Lerp(heights[left, top + 1], heights[left + 1, top + 1], xNormalized);
@@ -112,11 +112,11 @@ namespace Solrizo
         /// \param height the actual height that needs to be applied
         public void GetHeight(Vector3 position, out float height)
         {
-            Vector3 result = position - heightmapPosition;
-            int left = (int)result.X / (int)terrainScale;
-            int top = (int)result.Z / (int)terrainScale;
-            float xNormalized = (result.X % terrainScale) / terrainScale;
-            float zNormalized = (result.Z % terrainScale) / terrainScale;
+            Vector3 positionOnHeightmap = position - heightmapPosition;
+            int left = (int)positionOnHeightmap.X / (int)terrainScale;
+            int top = (int)positionOnHeightmap.Z / (int)terrainScale;
+            float xNormalized = (positionOnHeightmap.X % terrainScale) / terrainScale;
+            float zNormalized = (positionOnHeightmap.Z % terrainScale) / terrainScale;
             float topHeight = MathHelper.Lerp(heights[left, top], heights[left + 1, top], xNormalized);
             float bottomHeight = MathHelper.Lerp(heights[left, top + 1], heights[left + 1, top + 1], xNormalized);
             height = MathHelper.Lerp(topHeight, bottomHeight, zNormalized);
@@ -127,11 +127,11 @@ namespace Solrizo
         /// \param normal the normal in a specific point of the heightmap
         public void GetNormal(Vector3 position, out Vector3 normal)
         {
-            Vector3 result = position - heightmapPosition;
-            int left = (int)result.X / (int)terrainScale;
-            int top = (int)result.Z / (int)terrainScale;
-            float xNormalized = (result.X % terrainScale) / terrainScale;
-            float zNormalized = (result.Z % terrainScale) / terrainScale;
+            Vector3 positionOnHeightmap = position - heightmapPosition;
+            int left = (int)positionOnHeightmap.X / (int)terrainScale;
+            int top = (int)positionOnHeightmap.Z / (int)terrainScale;
+            float xNormalized = (positionOnHeightmap.X % terrainScale) / terrainScale;
+            float zNormalized = (positionOnHeightmap.Z % terrainScale) / terrainScale;
             Vector3 topNormal = Vector3.Lerp(normals[left, top], normals[left + 1, top], xNormalized);
             Vector3 bottomNormal = Vector3.Lerp(normals[left, top + 1], normals[left + 1, top + 1], xNormalized);
             normal = Vector3.Lerp(topNormal, bottomNormal, zNormalized);

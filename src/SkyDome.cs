@@ -59,7 +59,6 @@ namespace Solrizo
             Matrix[] modelTransforms = new Matrix[model.Bones.Count];
             model.CopyAbsoluteBoneTransformsTo(modelTransforms);
             Matrix wMatrix;
-            wMatrix = new Matrix();
             if (isreflected)
             {
                 // The dome is shifted down, scaled, then centred on the camera. Reflected gives

@@ -31,7 +31,7 @@ namespace Solrizo
             settings.MinVerticalVelocity = 10;
             settings.MaxVerticalVelocity = 20;
 
-            // Set gravity upside down, so the smoke will float upward.
+            // Gravity pushes the smoke sideways, so it drifts as if in a wind.
             settings.Gravity = new Vector3(-20, -5, 0);
 
             settings.EndVelocity = 0.75f;

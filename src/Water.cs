@@ -232,7 +232,7 @@ namespace Solrizo
                                                                         EnrageHunter[] eHunters, ArmadaBoss[] armadas, bool isSlow)
         {
             //water plane always lower that its actual height to avoid artifacts
-            Plane refractionPlane = CreatePlane(this.waterHeight - 1, new Vector3(0, -1, 0), camera.reflectionViewMatrix, true, camera);
+            Plane reflectionPlane = CreatePlane(this.waterHeight - 1, new Vector3(0, -1, 0), camera.reflectionViewMatrix, true, camera);
             device.SetRenderTarget(0, this.reflectionRenderTarget);
             // The clear colour is white, which matches the white fog colour that Draw sets.
             device.Clear(ClearOptions.Target | ClearOptions.DepthBuffer, Color.White, 1.0f, 0);
@@ -241,7 +241,7 @@ namespace Solrizo
             // reflection, even when isSlow skips everything else.
             sky.DrawSkyDome(camera, device, true);
             device.ClipPlanes[0].IsEnabled = true;
-            device.ClipPlanes[0].Plane = refractionPlane;
+            device.ClipPlanes[0].Plane = reflectionPlane;
 
             // Every ship is drawn here whether it is sinking or not. Any part below the water is
             // removed by the clip plane.
@@ -345,10 +345,10 @@ namespace Solrizo
 
                 device.Vertices[0].SetSource(this.waterVertexBuffer, 0, VertexPositionTexture.SizeInBytes);
                 device.VertexDeclaration = this.waterVertexDeclaration;
-                // This is really the number of vertices: bytes divided by vertex size. Dividing by
-                // three then gives the triangle count, so 6 vertices make 2 triangles.
-                int primitiveCount = this.waterVertexBuffer.SizeInBytes / VertexPositionTexture.SizeInBytes;
-                device.DrawPrimitives(PrimitiveType.TriangleList, 0, primitiveCount / 3);   //draw the water with the triangles 
+                // The number of vertices is bytes divided by vertex size. Dividing by three then
+                // gives the triangle count, so 6 vertices make 2 triangles.
+                int vertexCount = this.waterVertexBuffer.SizeInBytes / VertexPositionTexture.SizeInBytes;
+                device.DrawPrimitives(PrimitiveType.TriangleList, 0, vertexCount / 3);   //draw the water with the triangles 
 
                 pass.End();
             }
