@@ -34,7 +34,7 @@ namespace Solrizo
         /// </summary>
         float logoFadeValue;
 
-        Microsoft.Xna.Framework.Vector2 viewPortCenter;
+        Vector2 viewPortCenter;
 
         int screen, stage;
         Rectangle viewportRect;
@@ -58,7 +58,7 @@ namespace Solrizo
             // delay and the texture loads out of the next frame's elapsed time, so the first fade
             // step does not jump.
             System.Threading.Thread.Sleep(1000);
-            viewPortCenter = new Microsoft.Xna.Framework.Vector2(ScreenManager.GraphicsDevice.Viewport.Width / 2,
+            viewPortCenter = new Vector2(ScreenManager.GraphicsDevice.Viewport.Width / 2,
                 ScreenManager.GraphicsDevice.Viewport.Height / 2);
 
             viewportRect = new Rectangle(0, 0, ScreenManager.GraphicsDevice.Viewport.Width,
